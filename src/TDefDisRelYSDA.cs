@@ -2,7 +2,6 @@ using System;
 using System.Data.OleDb;
 using pos.ClientDataModel;
 using pos.ClientDataAccess.DABase;
-using pos.ClientDataAccess.DAInterface;
 
 namespace pos.ClientDataAccess
 {

@@ -1,7 +1,6 @@
 using System.Data.OleDb;
 using pos.ClientDataModel;
 using pos.ClientDataAccess.DABase;
-using pos.ClientDataAccess.DAInterface;
 namespace pos.ClientDataAccess
 {
     public class TDefDisTypeYSDA : _OleDbDABase

@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.OleDb;
 using pos.ClientDataModel;
 using pos.ClientDataAccess.DABase;
-using pos.ClientDataAccess.DAInterface;
 namespace pos.ClientDataAccess
 {
     public class TDefDiscountDA : _OleDbDABase

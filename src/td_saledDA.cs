@@ -1,7 +1,6 @@
 namespace pos.ClientDataAccess
 {
     using pos.ClientDataAccess.DABase;
-    using pos.ClientDataAccess.DAInterface;
     using pos.ClientDataModel;
     using pos.ClientConfig;
     using System;

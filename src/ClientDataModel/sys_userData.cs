@@ -1,0 +1,11 @@
+using System.Data;
+
+namespace pos.ClientDataModel
+{
+    /// <summary>
+    /// Data set of sys_user, as the DA classes fill and return it.
+    /// </summary>
+    public class sys_userData : DataSet
+    {
+    }
+}

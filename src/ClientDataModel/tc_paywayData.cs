@@ -1,0 +1,11 @@
+using System.Data;
+
+namespace pos.ClientDataModel
+{
+    /// <summary>
+    /// Data set of tc_payway, as the DA classes fill and return it.
+    /// </summary>
+    public class tc_paywayData : DataSet
+    {
+    }
+}

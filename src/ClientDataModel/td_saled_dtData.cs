@@ -1,0 +1,11 @@
+using System.Data;
+
+namespace pos.ClientDataModel
+{
+    /// <summary>
+    /// Data set of td_saled_dt, as the DA classes fill and return it.
+    /// </summary>
+    public class td_saled_dtData : DataSet
+    {
+    }
+}

@@ -1,0 +1,1 @@
+CREATE TABLE TaccStock (Store TEXT(20), Sku TEXT(20), Qty INTEGER, RetailQty INTEGER);
