@@ -65,8 +65,8 @@ namespace pos.ClientDataAccess
         ///<returns>执行成功返回true，否则false</returns>
         public bool UpdateRow(DataRow row)
         {
-            // This always returns false and changes nothing.
-            return false;
+            string cmdSql = "update sys_parm set pname=?,pvalue=?,pupdate=?,valuetype=? where pid=?";
+            return ExecuteRowCommand(cmdSql, row, "pname", "pvalue", "pupdate", "valuetype", "pid") >= 0;
         }
 
         /// <summary>

@@ -94,8 +94,8 @@ namespace pos.ClientDataAccess
         /// <returns>执行成功返回true,否则false</returns>
         public bool UpdateRow(DataRow row)
         {
-            // This always returns false and changes nothing.
-            return false;
+            string cmdSql = "update tc_custlevelbrand set discount1=?,discount2=? where disc_type=? and brand=?";
+            return ExecuteRowCommand(cmdSql, row, "discount1", "discount2", "disc_type", "brand") >= 0;
         }
 
         /// <summary>

@@ -95,10 +95,8 @@ namespace pos.ClientDataAccess
         }
         public tc_customerData GetDataByVipID1(String vipid)
         {
-            // Uses '*' as the wildcard, where GetDataByPhone1 uses '%'. Which of the two the
-            // provider treats as a wildcard depends on its SQL mode, so the two searches may not
-            // behave alike.
-            String cmdText = "select * from tc_customer where id_no like '*" + EscapeSql(vipid) + "*' ";
+            // A substring match with the OLE DB wildcard '%', as in GetDataByPhone1.
+            String cmdText = "select * from tc_customer where id_no like '%" + EscapeSql(vipid) + "%' ";
             return (tc_customerData)FillDataSet(new tc_customerData(), cmdText, "tc_customer");
         }
         public tc_customerData GetDataByPhone(String phonenum)
@@ -133,8 +131,8 @@ namespace pos.ClientDataAccess
 
         public bool UpdateRow(DataRow row)
         {
-
-            return false;
+            string cmdText = "update tc_customer set disc_type=?,card_no=?,vip_name=?,sex=?,birthday=?,valid_date=?,store=? where vipno=?";
+            return ExecuteRowCommand(cmdText, row, "disc_type", "card_no", "vip_name", "sex", "birthday", "valid_date", "store", "vipno") >= 0;
         }
 
         public bool DeleteRow(DataRow row)
@@ -240,7 +238,7 @@ namespace pos.ClientDataAccess
             catch (Exception ex)
             {
                 ClientLogManager.WriteError(ex);
-                return true;
+                return false;
             }
         }
 

@@ -73,8 +73,8 @@ namespace pos.ClientDataAccess
 
         public bool UpdateRow(DataRow row)
         {
-
-            return false;
+            string cmdText = "update tc_payway set describ=? where payway=?";
+            return ExecuteRowCommand(cmdText, row, "describ", "payway") >= 0;
         }
 
         public bool DeleteRow(DataRow row)

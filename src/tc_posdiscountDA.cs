@@ -185,8 +185,8 @@ namespace pos.ClientDataAccess
 
         public bool UpdateRow(DataRow row)
         {
-
-            return false;
+            string cmdText = "update tc_posdiscount set ConditionDes=?,[Creater]=?,[Createtime]=?,[Datebegin]=?,[Dateend]=?,[Describe]=?,[Execontent]=?,[Exestyle]=?,[Message]=?,[name]=?,Novipdiscount=?,Skucondition=?,Store=?,[Type]=?,Vipcondition=? where [id]=?";
+            return ExecuteRowCommand(cmdText, row, "ConditionDes", "Creater", "Createtime", "Datebegin", "Dateend", "Describe", "Execontent", "Exestyle", "Message", "name", "Novipdiscount", "Skucondition", "Store", "Type", "Vipcondition", "id") >= 0;
         }
 
         public Boolean InsertDataByDataSet(DataSet data)
@@ -221,9 +221,9 @@ namespace pos.ClientDataAccess
             PrepareDelete();
             myDbDataAdapter.DeleteCommand.CommandType = System.Data.CommandType.Text;
             myDbDataAdapter.DeleteCommand.CommandText = "delete from tc_posdiscount where id=@id";
-            // _parms[0] is @id with source column id, so each deleted row is matched on its
+            // _parms[1] is @id with source column id, so each deleted row is matched on its
             // original id.
-            myDbDataAdapter.DeleteCommand.Parameters.Add(_parms[0]);
+            myDbDataAdapter.DeleteCommand.Parameters.Add(_parms[1]);
             try
             {
                 myDbDataAdapter.Update(data, "tc_posdiscount");
@@ -239,40 +239,40 @@ namespace pos.ClientDataAccess
         protected override OleDbParameter[] GetParms()
         {
             OleDbParameter[] parms = {    
+                                            //@abolished
+                                             new OleDbParameter("@abolished", OleDbType.TinyInt, 1, "abolished"),
                                             //@id
                                             new OleDbParameter("@id", OleDbType.Numeric, 20, "id"),
-                                            //@name
-                                             new OleDbParameter("@name", OleDbType.Integer, 255, "name"),
-                                            //@Describe
-                                             new OleDbParameter("@Describe", OleDbType.VarChar, 255, "Describe"),
-                                            //@Type
-                                             new OleDbParameter("@Type", OleDbType.TinyInt, 20, "Type"),
-                                            //@Vipcondition
-                                             new OleDbParameter("@Vipcondition", OleDbType.VarChar, 255, "Vipcondition"),
-                                            //@Skucondition
-                                             new OleDbParameter("@Skucondition", OleDbType.VarChar, 255, "Skucondition"),
-                                            //@Exestyle
-                                             new OleDbParameter("@Exestyle", OleDbType.TinyInt, 1, "Exestyle"),
-                                            //@Execontent
-                                             new OleDbParameter("@Execontent", OleDbType.VarChar, 255, "Execontent"),
-                                            //@Message
-                                             new OleDbParameter("@Message", OleDbType.VarChar, 255, "Message"),
-                                            //@Datebegin
-                                             new OleDbParameter("@Datebegin", OleDbType.VarChar, 10, "Datebegin"),
-                                            //@Dateend
-                                             new OleDbParameter("@Dateend", OleDbType.VarChar, 10, "Dateend"),
-                                            //@Store
-                                             new OleDbParameter("@Store", OleDbType.VarChar, 20, "Store"),
-                                            //@Novipdiscount
-                                             new OleDbParameter("@Novipdiscount", OleDbType.Numeric, 20, "Novipdiscount"),
+                                            //@ConditionDes
+                                             new OleDbParameter("@ConditionDes", OleDbType.VarChar, 255, "ConditionDes"),
                                             //@Creater
                                              new OleDbParameter("@Creater", OleDbType.VarChar, 20, "Creater"),
                                             //@Createtime
                                              new OleDbParameter("@Createtime", OleDbType.DBDate, 20, "Createtime"),
-                                            //@ConditionDes
-                                             new OleDbParameter("@ConditionDes", OleDbType.VarChar, 255, "ConditionDes"),
-                                            //@abolished
-                                             new OleDbParameter("@abolished", OleDbType.TinyInt, 1, "abolished")};
+                                            //@Datebegin
+                                             new OleDbParameter("@Datebegin", OleDbType.VarChar, 10, "Datebegin"),
+                                            //@Dateend
+                                             new OleDbParameter("@Dateend", OleDbType.VarChar, 10, "Dateend"),
+                                            //@Describe
+                                             new OleDbParameter("@Describe", OleDbType.VarChar, 255, "Describe"),
+                                            //@Execontent
+                                             new OleDbParameter("@Execontent", OleDbType.VarChar, 255, "Execontent"),
+                                            //@Exestyle
+                                             new OleDbParameter("@Exestyle", OleDbType.TinyInt, 1, "Exestyle"),
+                                            //@Message
+                                             new OleDbParameter("@Message", OleDbType.VarChar, 255, "Message"),
+                                            //@name
+                                             new OleDbParameter("@name", OleDbType.Integer, 255, "name"),
+                                            //@Novipdiscount
+                                             new OleDbParameter("@Novipdiscount", OleDbType.Numeric, 20, "Novipdiscount"),
+                                            //@Skucondition
+                                             new OleDbParameter("@Skucondition", OleDbType.VarChar, 255, "Skucondition"),
+                                            //@Store
+                                             new OleDbParameter("@Store", OleDbType.VarChar, 20, "Store"),
+                                            //@Type
+                                             new OleDbParameter("@Type", OleDbType.TinyInt, 20, "Type"),
+                                            //@Vipcondition
+                                             new OleDbParameter("@Vipcondition", OleDbType.VarChar, 255, "Vipcondition")};
            
             return parms;
         }

@@ -245,7 +245,8 @@ namespace pos.ClientDataAccess
 
         public bool UpdateRow(DataRow row)
         {
-            return false;               
+            string sql = "update tc_sku set style=?,clr=?,[size]=?,pname=?,fcode=? where sku=?";
+            return ExecuteRowCommand(sql, row, "style", "clr", "size", "pname", "fcode", "sku") >= 0;
         }
 
         public bool DeleteRow(DataRow row)        

@@ -131,8 +131,8 @@ namespace pos.ClientDataAccess
         /// <returns></returns>
         public bool UpdateRow(DataRow row)
         {
-            return false;
-                   
+            string sql = "update tc_store set st_name=?,renshu=?,mianj=?,pxmb=?,rxmb=?,lockcash=?,sflag=?,dist_prop=?,st_address=?,tel=?,fax=?,link_man=?,remark=?,buyer_id=? where store=?";
+            return ExecuteRowCommand(sql, row, "st_name", "renshu", "mianj", "pxmb", "rxmb", "lockcash", "sflag", "dist_prop", "st_address", "tel", "fax", "link_man", "remark", "buyer_id", "store") >= 0;
         }
         /// <summary>
         /// 删除方法

@@ -125,7 +125,8 @@ namespace pos.ClientDataAccess
         /// <returns></returns>
         public bool UpdateRow(System.Data.DataRow row)
         {
-            return false;
+            string strSQL = "update tc_stuff set emp_name=?,emp_ename=?,id_no=?,sex=?,duty=?,address=?,phone=?,post=?,remark=?,posdis=?,store=? where emp_id=?";
+            return ExecuteRowCommand(strSQL, row, "emp_name", "emp_ename", "id_no", "sex", "duty", "address", "phone", "post", "remark", "posdis", "store", "emp_id") >= 0;
         }
         /// <summary>
         /// 删除单行

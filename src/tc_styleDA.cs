@@ -128,7 +128,8 @@ namespace pos.ClientDataAccess
         /// <returns></returns>
         public bool UpdateRow(System.Data.DataRow row)
         {
-            return false;
+            string strSQL = "update tc_style set style_name=?,price=?,unit=?,remark=?,attrib1=?,attrib2=?,attrib3=?,attrib4=?,attrib5=?,attrib6=?,attrib7=?,attrib8=?,attrib9=?,attrib10=?,attrib11=?,attrib12=?,attrib13=?,attrib14=?,attrib15=?,attrib16=?,attrib17=?,attrib18=?,attrib19=?,attrib20=?,clrg_id=?,sizeg_id=? where style=?";
+            return ExecuteRowCommand(strSQL, row, "style_name", "price", "unit", "remark", "attrib1", "attrib2", "attrib3", "attrib4", "attrib5", "attrib6", "attrib7", "attrib8", "attrib9", "attrib10", "attrib11", "attrib12", "attrib13", "attrib14", "attrib15", "attrib16", "attrib17", "attrib18", "attrib19", "attrib20", "clrg_id", "sizeg_id", "style") >= 0;
         }
         /// <summary>
         /// 删除单行

@@ -109,7 +109,8 @@ namespace pos.ClientDataAccess
         /// <returns></returns>
         public bool UpdateRow(System.Data.DataRow row)
         {
-            return false;
+            string strSQL = "update tc_styleprice set store=?,fprice=?,convip=?,pot=?,fob=? where style=?";
+            return ExecuteRowCommand(strSQL, row, "store", "fprice", "convip", "pot", "fob", "style") >= 0;
         }
         /// <summary>
         /// 删除单行

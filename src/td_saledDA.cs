@@ -293,7 +293,8 @@ namespace pos.ClientDataAccess
 
         public bool UpdateRow(DataRow row)
         {
-            return false;
+            string commandText = "update td_saled set ticketfamount=?,op_date=?,store=?,vipno=?,t_qty=?,t_amount=?,opr=?,check_date=?,post_date=?,state=?,remark=?,ref_box=?,transstate=?,payway=?,payamount=?,ticketamount=? where ref_no=?";
+            return ExecuteRowCommand(commandText, row, "ticketfamount", "op_date", "store", "vipno", "t_qty", "t_amount", "opr", "check_date", "post_date", "state", "remark", "ref_box", "transstate", "payway", "payamount", "ticketamount", "ref_no") >= 0;
         }
 
         public bool DeleteRow(DataRow row)

@@ -173,8 +173,9 @@ namespace pos.ClientDataAccess
 		/// <returns>修改是否成功</returns>
 		public bool UpdateRow(DataRow row)
 		{
-			// Always returns false without touching the database.
-			return false;
+			if(XmlPosConfig.DBChoose == 1)//非selvivo数据库
+				return ExecuteRowCommand("update td_saled_dt1 set payway=?,paynum=? where ref_no=? and line=?", row, "payway", "paynum", "ref_no", "line") >= 0;
+			return ExecuteRowCommand("update td_saled_dt1 set payway=?,paynum=?,describ=? where ref_no=? and line=?", row, "payway", "paynum", "describ", "ref_no", "line") >= 0;
 		}
 
 		/// <summary>

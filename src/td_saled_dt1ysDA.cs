@@ -141,8 +141,9 @@ namespace pos.ClientDataAccess
 		/// <returns>修改是否成功</returns>
 		public bool UpdateRow(DataRow row)
 		{
-			// Updates are not performed; the caller always gets false.
-			return false;
+			if(XmlPosConfig.DBChoose == 1)//非selvivo数据库
+				return ExecuteRowCommand("update td_saled_dt1ys set payway=?,paynum=?,payContrlType=?,feeDis=?,countMult=? where ref_no=? and line=?", row, "payway", "paynum", "payContrlType", "feeDis", "countMult", "ref_no", "line") >= 0;
+			return ExecuteRowCommand("update td_saled_dt1ys set payway=?,paynum=?,describ=?,payContrlType=?,feeDis=?,countMult=? where ref_no=? and line=?", row, "payway", "paynum", "describ", "payContrlType", "feeDis", "countMult", "ref_no", "line") >= 0;
 		}
 
 		/// <summary>

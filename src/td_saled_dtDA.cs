@@ -140,7 +140,8 @@ namespace pos.ClientDataAccess
 
 		public bool UpdateRow(DataRow row)
 		{
-			return false;
+			string sql = "update td_saled_dt set sku=?,style=?,clr=?,[size]=?,qty=?,price=?,discount=?,fprice=?,amount=?,spflag=?,tflag=?,sales=?,MyStatusText=?,Ishand=? where ref_no=? and line=?";
+			return ExecuteRowCommand(sql, row, "sku", "style", "clr", "size", "qty", "price", "discount", "fprice", "amount", "spflag", "tflag", "sales", "MyStatusText", "Ishand", "ref_no", "line") >= 0;
 		}
 
 		/// <summary>
@@ -175,15 +176,15 @@ namespace pos.ClientDataAccess
 		public bool InsertData(DataSet data)
 		{
 			#region Check Input
-			if (data == null || data.Tables["td_saled"] == null) return false;
+			if (data == null || data.Tables["td_saled_dt"] == null) return false;
 			#endregion
 
-			OleDbHelp.BeginTransaction();
+			OleDbRetailHelp.BeginTransaction();
 			try
 			{
 				//执行插入操作
-				foreach (DataRow row in data.Tables["td_saled"].Rows)
-					if (row.RowState != DataRowState.Deleted) InsertRow(row);
+				foreach (DataRow row in data.Tables["td_saled_dt"].Rows)
+					if (row.RowState != DataRowState.Deleted) InsertRow(row, true);
 				OleDbRetailHelp.CommitTransaction();
 				return true;
 			}

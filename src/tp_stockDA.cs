@@ -53,7 +53,8 @@ namespace pos.ClientDataAccess
         /// </summary>
         public bool UpdateRow(DataRow row)
         {
-            return false;
+            string strSql = "update tp_stock set style=?,clr=?,[size]=?,qty=? where store=? and sku=?";
+            return ExecuteRowCommand(strSql, row, "style", "clr", "size", "qty", "store", "sku") >= 0;
         }
         /// <summary>
         /// Deletes every row that matches both store and sku. It returns true even when nothing

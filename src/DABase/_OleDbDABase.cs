@@ -344,5 +344,33 @@ namespace pos.ClientDataAccess.DABase
             return null;
         }
         #endregion
+
+        #region Update Row
+        /// <summary>
+        /// Runs cmdText on a connection of its own, binding the row's value of each column to the
+        /// "?" markers in order. Returns the rows changed, or -1 after logging the error.
+        /// </summary>
+        protected int ExecuteRowCommand(string cmdText, DataRow row, params string[] columns)
+        {
+            int result;
+            using (OleDbConnection con = new OleDbConnection(_conString))
+            {
+                OleDbCommand cmd = new OleDbCommand(cmdText, con);
+                foreach (string column in columns)
+                    cmd.Parameters.AddWithValue("@" + column, row[column]);
+                try
+                {
+                    con.Open();
+                    result = OleDbHelp.ExecuteNonQuery(cmd, false);
+                }
+                catch (Exception ex)
+                {
+                    ClientLogManager.WriteError(ex);
+                    result = -1;
+                }
+            }
+            return result;
+        }
+        #endregion
 	}
 }

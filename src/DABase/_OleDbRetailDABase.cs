@@ -340,6 +340,32 @@ namespace pos.ClientDataAccess.DABase
 			return null;
 		}
 
+		/// <summary>
+		/// Runs cmdText on a retail connection of its own, binding the row's value of each column
+		/// to the "?" markers in order. Returns the rows changed, or -1 after logging the error.
+		/// </summary>
+		protected int ExecuteRowCommand(string cmdText, DataRow row, params string[] columns)
+		{
+			int result;
+			using (OleDbConnection con = new OleDbConnection(this._conString))
+			{
+				OleDbCommand cmd = new OleDbCommand(cmdText, con);
+				foreach (string column in columns)
+					cmd.Parameters.AddWithValue("@" + column, row[column]);
+				try
+				{
+					con.Open();
+					result = OleDbRetailHelp.ExecuteNonQuery(cmd, false);
+				}
+				catch (Exception ev)
+				{
+					pos.ClientConfig.ClientLogManager.WriteError(ev);
+					result = -1;
+				}
+			}
+			return result;
+		}
+
 		#endregion
 	
 	}
