@@ -74,8 +74,9 @@ namespace pos.ClientDataAccess.Tests
             Assert.Equal("S0100042", da.GetMaxRefNoFromParms());
             Assert.False(da.IsHasRows("S01", 5));
             Assert.True(SaveBill("S0100007", Day));
-            Assert.True(SaveBill("S0200009", Day));
+            Assert.True(SaveBill("S0200009", Day.AddHours(1)));
             Assert.Equal("S0100007", da.GetLocalMaxRefNo("S01", 5));
+            Assert.Equal("S0200009", Rows(new td_saledDA().GetRecBill(), "td_saled")[0]["ref_no"]);
             Assert.True(da.IsHasRows("S01", 5));
             Assert.False(da.IsHasRows("S03", 5));
             Assert.Equal("", da.GetLocalMaxRefNo("S03", 5));
