@@ -60,9 +60,10 @@ namespace System.Data.OleDb
         public override void Open()
         {
             if (_inner != null) throw new InvalidOperationException("The connection is already open.");
-            if (DataSource.Length == 0) throw new InvalidOperationException("The ConnectionString property has not been initialized.");
+            string file = DataSource;
+            if (file.Length == 0) throw new InvalidOperationException("The ConnectionString property has not been initialized.");
             SqliteConnection inner = new SqliteConnection(new SqliteConnectionStringBuilder
-                { DataSource = DataSource, Pooling = false, DefaultTimeout = JetSql.BusySeconds }.ToString());
+                { DataSource = file, Pooling = false, DefaultTimeout = JetSql.BusySeconds }.ToString());
             try
             {
                 inner.Open();
