@@ -168,7 +168,8 @@ namespace pos.ClientDataAccess
             }
             catch
             {
-                // Exceptions give false without a rollback call and without logging.
+                // Exceptions roll back and give false, without logging.
+                OleDbHelp.RollbackTransaction();
                 return false;
             }
 

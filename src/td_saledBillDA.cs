@@ -96,18 +96,18 @@ namespace pos.ClientDataAccess
 		/// <returns></returns>
 		public bool DeleteBillByRefNo(string refno)
 		{
-			OleDbHelp.BeginTransaction();
+			OleDbRetailHelp.BeginTransaction();
 			try
 			{
 				td_saledDA mainDA = new td_saledDA(false);
 				td_saled_dtDA skuDA = new td_saled_dtDA(false);
 				td_saled_dt1DA payDA = new td_saled_dt1DA(false);
 
-				bool bIsOK = payDA.DeleteByRefNo(refno, false);
-				bIsOK &= skuDA.DeleteByRefNo(refno, false);
-				bIsOK &= mainDA.DeleteByRefNo(refno, false);
+				bool bIsOK = payDA.DeleteByRefNo(refno, true);
+				bIsOK &= skuDA.DeleteByRefNo(refno, true);
+				bIsOK &= mainDA.DeleteByRefNo(refno, true);
 
-				OleDbHelp.CommitTransaction();
+				OleDbRetailHelp.CommitTransaction();
 				return bIsOK;
 			}
 			catch (Exception e)
@@ -120,7 +120,7 @@ namespace pos.ClientDataAccess
 
 		public bool DeleteBillByRefNoYS(string refno)
 		{
-			OleDbHelp.BeginTransaction();
+			OleDbRetailHelp.BeginTransaction();
 			try
 			{
 				td_saledDA mainDA = new td_saledDA(false);
@@ -128,12 +128,12 @@ namespace pos.ClientDataAccess
 				td_saled_dt1DA payDA = new td_saled_dt1DA(false);
 				td_saled_dt1ysDA payysDA = new td_saled_dt1ysDA(false);
 
-				bool bIsOK = payDA.DeleteByRefNo(refno, false);
-				bIsOK &= payysDA.DeleteByRefNo(refno, false);
-				bIsOK &= skuDA.DeleteByRefNo(refno, false);
-				bIsOK &= mainDA.DeleteByRefNo(refno, false);
+				bool bIsOK = payDA.DeleteByRefNo(refno, true);
+				bIsOK &= payysDA.DeleteByRefNo(refno, true);
+				bIsOK &= skuDA.DeleteByRefNo(refno, true);
+				bIsOK &= mainDA.DeleteByRefNo(refno, true);
 
-				OleDbHelp.CommitTransaction();
+				OleDbRetailHelp.CommitTransaction();
 				return bIsOK;
 			}
 			catch (Exception e)

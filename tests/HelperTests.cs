@@ -130,6 +130,34 @@ namespace pos.ClientDataAccess.Tests
             Assert.Single(Rows(new TillLogDA().GetAll(), "till_log"));
         }
 
+        /// <summary>Fills twice on one object, the second time in a transaction, and returns the second answer.</summary>
+        private static object SecondFill(dynamic da, string sql, IDbDataParameter first, IDbDataParameter second, string table)
+        {
+            using (da)
+            {
+                da.FillDataSet(new DataSet(), sql, new[] { first }, table);
+                DataSet data = da.FillDataSet(new DataSet(), sql, new[] { second }, table, CommandType.Text, true);
+                return Rows(data, table)[0][0];
+            }
+        }
+
+        [Fact]
+        public void BaseFills_ASecondParameterisedFillAnswersItsOwnQuestion_AlsoInATransaction()
+        {
+            MainSql("insert into sys_parm(pid,pvalue) values('1001','A')");
+            MainSql("insert into sys_parm(pid,pvalue) values('1002','B')");
+            Assert.Equal("B", SecondFill(new sys_parmDA(), "select pvalue from sys_parm where pid = ?", new OleDbParameter("@pid", "1001"), new OleDbParameter("@pid", "1002"), "sys_parm"));
+
+            OleDbRetailHelp.ExecuteNonQuery("insert into td_saled(ref_no,t_qty) values('S0100001',1)", false);
+            OleDbRetailHelp.ExecuteNonQuery("insert into td_saled(ref_no,t_qty) values('S0100002',2)", false);
+            Assert.Equal(2L, SecondFill(new td_saledDA(), "select t_qty from td_saled where ref_no = ?", new OleDbParameter("@ref_no", "S0100001"), new OleDbParameter("@ref_no", "S0100002"), "td_saled"));
+
+            ResetTillLog();
+            OdbcHelp.ExecuteNonQuery("insert into till_log values ('C1', 5)", false);
+            OdbcHelp.ExecuteNonQuery("insert into till_log values ('C2', 7.5)", false);
+            Assert.Equal(7.5, System.Convert.ToDouble(SecondFill(new TillLogDA(), "select amount from till_log where ref_no = ?", new OdbcParameter("@ref_no", "C1"), new OdbcParameter("@ref_no", "C2"), "till_log")));
+        }
+
         [Fact]
         public void ConnectionFactory_BuildsWorkingOleDbObjects()
         {

@@ -190,6 +190,8 @@ namespace pos.ClientDataAccess.Tests
             prices.Tables["tc_styleprice"].Rows[0]["fprice"] = 79.5;
             Assert.True(new tc_stylepriceDA().UpdateDataByDataSet(prices));
             Assert.Equal(79.5, Rows(new tc_stylepriceDA().GetDataBySku("AB100RDM", "S01"), "tc_styleprice")[0]["fprice"]);
+            Assert.False(new tc_stylepriceDA().UpdateDataByDataSet(new DataSet()));
+            Assert.Equal(79.5.ToString(), da.GetDataByStyle("AB100"));
 
             Assert.True(new _OdbcPriceBase().Insert("insert into BStylefprice(store,Style,Fprice) values('S01','AB100',69)"));
             Assert.Equal(69.0, Rows(new tc_stylepriceDA().GetDataBySkuFromBuyerId("AB100RDM", "S01"), "tc_styleprice")[0]["Fprice"]);

@@ -180,6 +180,17 @@ namespace pos.ClientDataAccess.Tests
         }
 
         [Fact]
+        public void TdSaledBill_KeepsTheWholeBillWhenOneOfItsDeletesFails()
+        {
+            Assert.True(SaveBill("S0100001", Day));
+            OleDbRetailHelp.ExecuteNonQuery("alter table td_saled rename to td_saled_kept", false);
+            Assert.False(new td_saledBillDA().DeleteBillByRefNo("S0100001"));
+            OleDbRetailHelp.ExecuteNonQuery("alter table td_saled_kept rename to td_saled", false);
+            Assert.Equal(4, BillRows("S0100001"));
+            MainSql("insert into TDefClr(Clr,ClrName) values('BL','Blue')");
+        }
+
+        [Fact]
         public void TdSaledBill_LeavesNoRowOfABillWhoseInsertFails()
         {
             int logged = LogText().Length;

@@ -49,6 +49,9 @@ namespace pos.ClientDataAccess.Tests
             tc_stylepriceData data = new tc_stylepriceDA().GetDataAll();
             NewRow(data, "tc_styleprice", "store", "S01", "style", "AB100", "fprice", 59.0);
             Assert.True(price.ParameterInsert(data));
+            data.Tables["tc_styleprice"].Rows[0]["fprice"] = 39.0;
+            Assert.True(new _OdbcPriceBase().ParameterInsert(data));
+            Assert.Equal(39.0, Rows(price.Select("select * from BStylefprice", "tc_styleprice"), "tc_styleprice")[0]["Fprice"]);
             Assert.True(price.Exist("AB100"));
             Assert.False(price.Exist("ZZ"));
             Assert.True(price.Update("update BStylefprice set Fprice = 49 where Style = 'AB100'"));

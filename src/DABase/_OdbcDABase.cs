@@ -129,6 +129,7 @@ namespace pos.ClientDataAccess.DABase
 			
 			_dataAdatper.SelectCommand.CommandType= CommandType.Text ;
 			_dataAdatper.SelectCommand.CommandText=cmdText;
+			_dataAdatper.SelectCommand.Parameters.Clear();
 			
 			if (parms.Length >0) 
 			{
@@ -273,6 +274,7 @@ namespace pos.ClientDataAccess.DABase
 			bool _bReturn=DBOpen();
 			
 			_transaction=_connection.BeginTransaction();
+			_dataAdatper.SelectCommand.Transaction=_transaction;
 			return _bReturn;
 		}
 		#endregion

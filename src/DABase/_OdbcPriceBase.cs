@@ -55,24 +55,14 @@ namespace pos.ClientDataAccess.DABase
 			cmd.Parameters.Add(new OleDbParameter("@Store",OleDbType.VarWChar,20,"Store"));
 			cmd.Parameters.Add(new OleDbParameter("@Style",OleDbType.VarWChar,20,"Style"));
 			cmd.Parameters.Add(new OleDbParameter("@Fprice",OleDbType.Double,20,"Fprice"));
-			try
-			{
-				DataAdapter.Update(dtdata,"tc_styleprice");
-			}
-			catch(Exception oEx)
-			{
-				ClientLogManager.WriteError(oEx);
-				return false;
-			}
 
 			OleDbCommand cmd2 = GetUpdateCommand();
 			cmd2.CommandType = CommandType.Text;
             // The update matches on Style alone, so a style's price is set for every store that
             // has that style.
             cmd2.CommandText = "Update BStylefprice set Fprice = @Fprice where Style = @Style";
-			cmd2.Parameters.Add(new OleDbParameter("@Store",OleDbType.VarWChar,20,"Store"));
-			cmd2.Parameters.Add(new OleDbParameter("@Style",OleDbType.VarWChar,20,"Style"));
 			cmd2.Parameters.Add(new OleDbParameter("@Fprice",OleDbType.Double,20,"Fprice"));
+			cmd2.Parameters.Add(new OleDbParameter("@Style",OleDbType.VarWChar,20,"Style"));
 			try
 			{
 				DataAdapter.Update(dtdata,"tc_styleprice");

@@ -114,8 +114,7 @@ namespace pos.ClientDataAccess.DABase
 		/// <returns></returns>
 		protected DataSet FillDataSet(DataSet ds, string cmdText, string fillTable, CommandType type,bool hasTrans)
 		{
-			// With hasTrans the connection is opened and a transaction begun, but the transaction
-			// is never assigned to the select command.
+			// With hasTrans the connection is opened and a transaction begun for the select command.
 			if(hasTrans)
 			{
 				if(!this.BeginTransaction())
@@ -184,8 +183,9 @@ namespace pos.ClientDataAccess.DABase
 			}
 			_dataAdatper.SelectCommand.CommandType = CommandType.Text;
 			_dataAdatper.SelectCommand.CommandText = cmdText;
-			// Parameters accumulate on the shared select command across calls; nothing here clears
-			// them. A null parms array throws before the try block.
+			// The shared select command's earlier parameters are cleared. A null parms array throws
+			// before the try block.
+			_dataAdatper.SelectCommand.Parameters.Clear();
 			if(parms.Length>0)
 			{
 				for (int i = 0;i<parms.Length;i++)
@@ -309,6 +309,7 @@ namespace pos.ClientDataAccess.DABase
 			 // BeginTransaction runs even when DBOpen returned false, so a failed open surfaces as
 			 // an exception here rather than as false.
 			 this._transaction  = this._connection.BeginTransaction();
+			 this._dataAdatper.SelectCommand.Transaction = this._transaction;
 			return success;
 		}
 
