@@ -380,5 +380,28 @@ namespace pos.ClientDataAccess.Tests
             Assert.Empty(Rows(sku.GetDataByProCondition("S02", "ST1RDM", "2026-03-15 12:00:00"), "TDefPosDisSku"));
         }
         #endregion
+
+        #region Access's rules in the OLE DB databases
+        [Fact]
+        public void TextMatchesWithoutCase_QuotedDatesAreDates_AndOverlongTextOrANullKeyIsRefused()
+        {
+            SeedStores();
+            SeedSku();
+            Assert.Equal("Harbour", Rows(new tc_storeDA().GetDataByStoreId("s01"), tc_storeData.TableName)[0]["st_name"]);
+            Assert.True(new tc_skuDA().CheckExist("st1rdm"));
+            Assert.False(new tc_storeDA().InsertRow(NewRow(new tc_storeDA().GetDataAll(), tc_storeData.TableName, "store", "s01")));
+
+            tc_customerDA customers = new tc_customerDA();
+            Assert.True(customers.InsertRow(NewRow(customers.GetDataAll(), "tc_customer", "vipno", "V001", "valid_date", new DateTime(2027, 12, 31))));
+            Assert.True(customers.CheckVipCondition("select * from tc_customer where vipno='V001' and valid_date >= #2027-06-01#"));
+
+            int logged = LogText().Length;
+            Assert.False(new tc_paywayDA().InsertRow(NewRow(new tc_paywayDA().GetDataFull(), "tc_payway", "payway", "12345")));
+            DataSet discounts = new tc_posdiscountDA().GetDataAll();
+            NewRow(discounts, "tc_posdiscount", "name", "Spring", "Type", 1);
+            Assert.False(new tc_posdiscountDA().InsertDataByDataSet(discounts));
+            Assert.Contains("NOT NULL constraint failed: tc_posdiscount.id", LogText().Substring(logged));
+        }
+        #endregion
     }
 }

@@ -4,7 +4,14 @@
 // Microsoft.Data.Sqlite. It reads the Access SQL that the DA classes send: #date# literals, TOP n,
 // DateDiff, GetDate(), '+' joining text, [file.mdb;pwd=...].table for a table of another database
 // file, positional '?' and '@name' parameters, and AUTOINCREMENT/memo/string column types.
-// Dates are stored as 'yyyy-MM-dd HH:mm:ss' text.
+// Dates are stored as 'yyyy-MM-dd HH:mm:ss' text. A table it creates keeps three of Access's rules:
+// 1. text (TEXT and MEMO columns) compares without regard to case in =, <>, IN, ORDER BY, GROUP BY
+//    and primary keys (COLLATE NOCASE, which folds ASCII letters);
+// 2. quoted text that reads as a date, written to a DATETIME column by an insert or an update, is
+//    stored as a date (two triggers call jetdate); other text is kept as it is;
+// 3. a text longer than its column's TEXT(n), or a Null in a primary key column, is refused with
+//    OleDbException (a CHECK on the length; a table with a primary key is made WITHOUT ROWID, so
+//    that its key columns are NOT NULL and an INTEGER key does not number itself).
 using System.Collections;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -75,6 +82,7 @@ namespace System.Data.OleDb
             }
             inner.CreateFunction("getdate", () => DateTime.Now.ToString(JetSql.DateFormat, CultureInfo.InvariantCulture), false);
             inner.CreateFunction<string, object, object, long?>("datediff", JetSql.DateDiff, true);
+            inner.CreateFunction<object, object>("jetdate", JetSql.StoredDate, true);
             _inner = inner;
         }
 
@@ -507,6 +515,10 @@ namespace System.Data.OleDb
         private static readonly Regex CreateTable = new Regex(@"^\s*create\s+table\s", RegexOptions.IgnoreCase);
         private static readonly Regex AutoIncrement = new Regex(@"\bautoincrement\b", RegexOptions.IgnoreCase);
         private static readonly Regex TextType = new Regex(@"\b(memo|string)\b", RegexOptions.IgnoreCase);
+        private static readonly Regex TableName = new Regex(@"^\s*create\s+table\s+(\[[^\]]+\]|\w+)", RegexOptions.IgnoreCase);
+        private static readonly Regex TextColumn = new Regex(@"(\[[^\]]+\]|\w+)\s+text\b(\s*\(\s*(\d+)\s*\))?", RegexOptions.IgnoreCase);
+        private static readonly Regex DateColumn = new Regex(@"(\[[^\]]+\]|\w+)\s+datetime\b", RegexOptions.IgnoreCase);
+        private static readonly Regex PrimaryKey = new Regex(@"\bprimary\s+key\b", RegexOptions.IgnoreCase);
 
         /// <summary>
         /// Quoted literals and bracketed names are copied as they are; markers counts the '?' and
@@ -561,8 +573,36 @@ namespace System.Data.OleDb
             Match top = Top.Match(result);
             if (top.Success) result = "select " + result.Substring(top.Length) + " limit " + top.Groups[1].Value;
             if (CreateTable.IsMatch(result))
-                result = TextType.Replace(AutoIncrement.Replace(result, "INTEGER PRIMARY KEY AUTOINCREMENT"), "TEXT");
+                result = AccessRules(TextType.Replace(AutoIncrement.Replace(result, "INTEGER PRIMARY KEY AUTOINCREMENT"), "TEXT"));
             return result;
+        }
+
+        /// <summary>Gives a new table the three Access rules that the file's header lists.</summary>
+        private static string AccessRules(string create)
+        {
+            string result = TextColumn.Replace(create, m => m.Value + " COLLATE NOCASE"
+                + (m.Groups[3].Success ? " CHECK (length(" + m.Groups[1].Value + ") <= " + m.Groups[3].Value + ")" : ""));
+            if (PrimaryKey.IsMatch(result) && !AutoIncrement.IsMatch(create))
+                result = result.TrimEnd().TrimEnd(';') + " WITHOUT ROWID";
+            string table = TableName.Match(result).Groups[1].Value;
+            StringBuilder dates = new StringBuilder();
+            List<string> columns = new List<string>();
+            foreach (Match m in DateColumn.Matches(result))
+            {
+                columns.Add(m.Groups[1].Value);
+                dates.AppendFormat(" UPDATE {0} SET {1} = jetdate({1}) WHERE {1} = NEW.{1};", table, m.Groups[1].Value);
+            }
+            if (columns.Count == 0) return result;
+            string name = table.Trim('[', ']');
+            return result + ";\nCREATE TRIGGER [" + name + "_insert_dates] AFTER INSERT ON " + table + " BEGIN" + dates + " END"
+                + ";\nCREATE TRIGGER [" + name + "_update_dates] AFTER UPDATE OF " + string.Join(", ", columns) + " ON " + table + " BEGIN" + dates + " END";
+        }
+
+        /// <summary>Quoted text that reads as a date becomes the stored date form; any other value is kept.</summary>
+        internal static object StoredDate(object value)
+        {
+            DateTime? date = value is string ? AsDate(value) : null;
+            return date == null ? value : date.Value.ToString(DateFormat, CultureInfo.InvariantCulture);
         }
 
         /// <summary>A binary '+' with a text literal on either side joins text, as in Access.</summary>
