@@ -24,7 +24,7 @@ namespace pos.ClientDataAccess
         }
         public TDefDiscountData GetDiscount()
         {
-            string commandText = "select 1 from TDefDiscount";
+            string commandText = "select * from TDefDiscount";
             return (TDefDiscountData)FillDataSet(new TDefDiscountData(), commandText, "TDefDiscount");
         }
 

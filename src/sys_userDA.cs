@@ -93,12 +93,12 @@ namespace pos.ClientDataAccess
             string user_id = OleDbHelp.EscapeText(row["user_id"].ToString());
             string user_name=OleDbHelp.EscapeText(row["user_name"].ToString());
             string password=OleDbHelp.EscapeText(row["password"].ToString());
-            // abolished is read but not used; the insert always writes 0.
-            string abolished=row["abolished"].ToString();
+            string abolished=OleDbHelp.EscapeText(row["abolished"].ToString());
+            if (abolished.Length == 0) abolished = "0";
 
 
             string cmdSql = "insert into sys_user(user_id,user_name,[password],abolished) values('" + user_id + "',"
-                + "'" + user_name + "','" + password + "',0)";
+                + "'" + user_name + "','" + password + "','" + abolished + "')";
             return (OleDbHelp.ExecuteNonQuery(CommandType.Text, cmdSql,hasTrans) > 0);
         }
 

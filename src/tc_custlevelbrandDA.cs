@@ -81,10 +81,10 @@ namespace pos.ClientDataAccess
             string brand=OleDbHelp.EscapeText(row["brand"].ToString());
             string discount1=OleDbHelp.EscapeText(row["discount1"].ToString());
             string discount2=OleDbHelp.EscapeText(row["discount2"].ToString());
-            // abolished is not used; the insert always writes 0.
-            string abolished=row["abolished"].ToString();
+            string abolished=OleDbHelp.EscapeText(row["abolished"].ToString());
+            if (abolished.Length == 0) abolished = "0";
             string cmdSql="insert into tc_custlevelbrand(disc_type,brand,discount1,discount2,abolished) "+
-                "values('"+disc_type+"','"+brand+"','"+discount1+"','"+discount2+"',0)";
+                "values('"+disc_type+"','"+brand+"','"+discount1+"','"+discount2+"','"+abolished+"')";
             return (OleDbHelp.ExecuteNonQuery(CommandType.Text,cmdSql)>0);
         }
         /// <summary>

@@ -64,9 +64,9 @@ namespace pos.ClientDataAccess
         {
             String payway = EscapeSql(row["payway"].ToString());
             String describ = EscapeSql(row["describ"].ToString());
-            String abolished = row["abolished"].ToString();
-            // abolished is always written as 0, whatever value the row holds.
-            string cmdText="insert into tc_payway(payway,describ,abolished) values('"+payway+"','"+describ+"',0)";
+            String abolished = EscapeSql(row["abolished"].ToString());
+            if (abolished.Length == 0) abolished = "0";
+            string cmdText="insert into tc_payway(payway,describ,abolished) values('"+payway+"','"+describ+"','"+abolished+"')";
             // Returns true only when a row was actually inserted.
             return OleDbHelp.ExecuteNonQuery(CommandType.Text, cmdText) > 0;
         }

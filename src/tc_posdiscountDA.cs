@@ -142,7 +142,8 @@ namespace pos.ClientDataAccess
             String Store = EscapeSql(row["Store"].ToString());
             String Type = EscapeSql(row["Type"].ToString());
             String Vipcondition = row["Vipcondition"].ToString();
-            String abolished = row["abolished"].ToString();
+            String abolished = EscapeSql(row["abolished"].ToString());
+            if (abolished.Length == 0) abolished = "0";
 
             // These seven fields get the same quote doubling as EscapeSql, which leaves null as
             // null. DataRow values are never null, though, since DBNull turns into empty text
@@ -156,9 +157,8 @@ namespace pos.ClientDataAccess
             if (Execontent.IndexOf("'") >= 0) Execontent = Execontent.Replace("'", "''");
 
             // Createtime is wrapped in '#', the date literal form of Access SQL, so it must be
-            // text the provider can read as a date. Every other value is quoted, and abolished is
-            // always written as 0.
-            string cmdText = @"insert into tc_posdiscount(abolished,[id],ConditionDes,[Creater],[Createtime],[Datebegin],[Dateend],[Describe],[Execontent],[Exestyle],[Message],[name],Novipdiscount,Skucondition,Store,[Type],Vipcondition) values(0,'" + id + "','" + ConditionDes + "','" + Creater + "',#" + Createtime + "#,'" + Datebegin + "','" + Dateend + "','" + Describe + "','" + Execontent + "','" + Exestyle + "','" + Message + "','" + name + "','" + Novipdiscount + "','" + Skucondition + "','" + Store + "','" + Type + "','" + Vipcondition + "')";
+            // text the provider can read as a date. Every other value is quoted.
+            string cmdText = @"insert into tc_posdiscount(abolished,[id],ConditionDes,[Creater],[Createtime],[Datebegin],[Dateend],[Describe],[Execontent],[Exestyle],[Message],[name],Novipdiscount,Skucondition,Store,[Type],Vipcondition) values('" + abolished + "','" + id + "','" + ConditionDes + "','" + Creater + "',#" + Createtime + "#,'" + Datebegin + "','" + Dateend + "','" + Describe + "','" + Execontent + "','" + Exestyle + "','" + Message + "','" + name + "','" + Novipdiscount + "','" + Skucondition + "','" + Store + "','" + Type + "','" + Vipcondition + "')";
             // Returns true only when a row was inserted.
             return OleDbHelp.ExecuteNonQuery(CommandType.Text, cmdText) > 0;
         }
@@ -262,7 +262,7 @@ namespace pos.ClientDataAccess
                                             //@Message
                                              new OleDbParameter("@Message", OleDbType.VarChar, 255, "Message"),
                                             //@name
-                                             new OleDbParameter("@name", OleDbType.Integer, 255, "name"),
+                                             new OleDbParameter("@name", OleDbType.VarChar, 255, "name"),
                                             //@Novipdiscount
                                              new OleDbParameter("@Novipdiscount", OleDbType.Numeric, 20, "Novipdiscount"),
                                             //@Skucondition

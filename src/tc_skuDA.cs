@@ -232,11 +232,9 @@ namespace pos.ClientDataAccess
             string pname = row["pname"].ToString();
             string fcode = row["fcode"].ToString();
             string abolished = row["abolished"].ToString();
-            // The defaulted abolished value never reaches the SQL, because the insert always
-            // writes a literal 0.
             if (abolished.Length == 0) abolished = "0";
             string sql = "insert into tc_sku(sku,style,clr,[size],pname,fcode,abolished) "
-                + "values('" + SqlText(sku) + "','" + SqlText(style) + "','" + SqlText(clr) + "','" + SqlText(size) + "','" + SqlText(pname) + "','" + SqlText(fcode) + "',0)";
+                + "values('" + SqlText(sku) + "','" + SqlText(style) + "','" + SqlText(clr) + "','" + SqlText(size) + "','" + SqlText(pname) + "','" + SqlText(fcode) + "','" + SqlText(abolished) + "')";
             int resualt = OleDbHelp.ExecuteNonQuery(CommandType.Text, sql);
             // ExecuteNonQuery returns the affected row count, and 0 passes the ">= 0" test. A true
             // result therefore does not prove a row was inserted.
@@ -438,12 +436,11 @@ namespace pos.ClientDataAccess
         /// <returns></returns>
         public tc_skuData GetDataByStyleOne(string style)
         {
-            // tdefsizerel is joined on size only, not on the style's size group. A size used by
-            // several groups therefore repeats each SKU once per group.
+            // tdefsizerel is joined on the style's size group and the size, so each SKU comes once.
             string cmdText = "select a.*,b.ClrName,c.SizeName "
                             + "from tc_sku a,TDefClr b,TDefSize c ,tc_style d, tdefsizerel e "
                             + "where d.style = a.style and a.clr = b.Clr and a.[size] = c.[Size] and a.style= '" + SqlText(style) + "' "
-                            + "  and a.[size] = e.[size] order by e.matrixCol";
+                            + "  and d.sizeg_id = e.sizeGid and a.[size] = e.[size] order by e.matrixCol";
             DataSet ds = FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
             return (tc_skuData)ds;
         }

@@ -116,10 +116,11 @@ namespace pos.ClientDataAccess
             if (lockcash.Length == 0) lockcash = "0";
             if (sflag.Length == 0) sflag = "0";
             if (dist_prop.Length == 0) dist_prop = "0";
+            if (abolished.Length == 0) abolished = "0";
             string sql = "insert into tc_store(store,st_name,renshu,mianj,pxmb,rxmb,lockcash,sflag,dist_prop,"
                 + "st_address,tel,fax,link_man,remark,buyer_id,abolished) "
                 + "values('" + SqlText(store) + "','" + SqlText(st_name) + "'," + SqlNumber(renshu) + "," + SqlNumber(mianj) + ",'" + SqlText(pxmb) + "','" + SqlText(rxmb) + "','" + SqlText(lockcash) + "','" + SqlText(sflag) + "','" + SqlText(dist_prop)
-               + "','" + SqlText(st_address) + "','" + SqlText(tel) + "','" + SqlText(fax) + "','" + SqlText(link_man) + "','" + SqlText(remark) + "','" + SqlText(buyer_id) + "','0')";
+               + "','" + SqlText(st_address) + "','" + SqlText(tel) + "','" + SqlText(fax) + "','" + SqlText(link_man) + "','" + SqlText(remark) + "','" + SqlText(buyer_id) + "','" + SqlText(abolished) + "')";
             // Unlike the tc_sku insert, this requires at least one affected row before returning
             // true.
             return OleDbHelp.ExecuteNonQuery(CommandType.Text, sql) > 0;

@@ -106,14 +106,14 @@ namespace pos.ClientDataAccess
             string phone = EscapeSql(row["phone"].ToString());
             string post = EscapeSql(row["post"].ToString());
             string remark = EscapeSql(row["remark"].ToString());
-            // abolished is read but not used; the insert below always writes 0 for it.
-            string abolished = row["abolished"].ToString();
+            string abolished = EscapeSql(row["abolished"].ToString());
+            if (abolished.Length == 0) abolished = "0";
             string posdis = EscapeSql(row["posdis"].ToString());
             string store = EscapeSql(row["store"].ToString());
 
             // Every value goes in as a quoted text literal, so numeric columns such as posdis rely
             // on the database converting the text; an empty posdis becomes ''.
-            string insertConn = "insert into tc_stuff(emp_id,emp_name,emp_ename,id_no,sex,duty,address,phone,post,remark,abolished,posdis,store) values('" + emp_id + "','" + emp_name + "','" + emp_ename + "','" + id_no + "','" + sex + "','" + duty + "','" + address + "','" + phone + "','" + post + "','" + remark + "',0,'" + posdis + "','" + store + "')";
+            string insertConn = "insert into tc_stuff(emp_id,emp_name,emp_ename,id_no,sex,duty,address,phone,post,remark,abolished,posdis,store) values('" + emp_id + "','" + emp_name + "','" + emp_ename + "','" + id_no + "','" + sex + "','" + duty + "','" + address + "','" + phone + "','" + post + "','" + remark + "','" + abolished + "','" + posdis + "','" + store + "')";
 
             // True only when at least one row was inserted.
             return (OleDbHelp.ExecuteNonQuery(System.Data.CommandType.Text, insertConn) > 0);

@@ -112,12 +112,12 @@ namespace pos.ClientDataAccess
             string attrib20 = EscapeSql(row["attrib20"].ToString());
             string clrg_id = EscapeSql(row["clrg_id"].ToString());
             string sizeg_id = EscapeSql(row["sizeg_id"].ToString());
-            // abolished is read but not used; the insert always writes '0'.
-            string abolished = row["abolished"].ToString();
+            string abolished = EscapeSql(row["abolished"].ToString());
+            if (abolished.Length == 0) abolished = "0";
 
             // The column list and the values list must stay in the same order; all 28 values are
             // written as quoted text.
-            string insertconn = "insert into tc_style(style,style_name,price,unit,remark,attrib1,attrib2,attrib3,attrib4,attrib5,attrib6,attrib7,attrib8,attrib9,attrib10,attrib11,attrib12,attrib13,attrib14,attrib15,attrib16,attrib17,attrib18,attrib19,attrib20,clrg_id,sizeg_id,abolished) values('" + style + "','" + style_name + "','" + price + "','" + unit + "','" + remark + "','" + attrib1 + "','" + attrib2 + "','" + attrib3 + "','" + attrib4 + "','" + attrib5 + "','" + attrib6 + "','" + attrib7 + "','" + attrib8 + "','" + attrib9 + "','" + attrib10 + "','" + attrib11 + "','" + attrib12 + "','" + attrib13 + "','" + attrib14 + "','" + attrib15 + "','" + attrib16 + "','" + attrib17 + "','" + attrib18 + "','" + attrib19 + "','" + attrib20 + "','" + clrg_id + "','" + sizeg_id + "','0')";
+            string insertconn = "insert into tc_style(style,style_name,price,unit,remark,attrib1,attrib2,attrib3,attrib4,attrib5,attrib6,attrib7,attrib8,attrib9,attrib10,attrib11,attrib12,attrib13,attrib14,attrib15,attrib16,attrib17,attrib18,attrib19,attrib20,clrg_id,sizeg_id,abolished) values('" + style + "','" + style_name + "','" + price + "','" + unit + "','" + remark + "','" + attrib1 + "','" + attrib2 + "','" + attrib3 + "','" + attrib4 + "','" + attrib5 + "','" + attrib6 + "','" + attrib7 + "','" + attrib8 + "','" + attrib9 + "','" + attrib10 + "','" + attrib11 + "','" + attrib12 + "','" + attrib13 + "','" + attrib14 + "','" + attrib15 + "','" + attrib16 + "','" + attrib17 + "','" + attrib18 + "','" + attrib19 + "','" + attrib20 + "','" + clrg_id + "','" + sizeg_id + "','" + abolished + "')";
             // True only when a row was inserted.
             return (OleDbHelp.ExecuteNonQuery(System.Data.CommandType.Text, insertconn) > 0);
         }

@@ -90,15 +90,16 @@ namespace pos.ClientDataAccess
         {
             string store = EscapeSql(row["store"].ToString());
             string style = EscapeSql(row["style"].ToString());
-            // fprice, pot and fob go in as quoted text and are converted by the database; the
-            // abolished value read below is not used, and 0 is always written.
+            // fprice, pot, fob and abolished go in as quoted text and are converted by the
+            // database.
             string fprice = EscapeSql(row["fprice"].ToString());
             string convip = EscapeSql(row["convip"].ToString());
             string pot = EscapeSql(row["pot"].ToString());
             string fob = EscapeSql(row["fob"].ToString());
-            string abolished = row["abolished"].ToString();
+            string abolished = EscapeSql(row["abolished"].ToString());
+            if (abolished.Length == 0) abolished = "0";
 
-            string insertconn = "insert into tc_styleprice(store,style,fprice,convip,pot,fob,abolished) values('" + store + "','" + style + "','" + fprice + "','" + convip + "','" + pot + "','" + fob + "',0)";
+            string insertconn = "insert into tc_styleprice(store,style,fprice,convip,pot,fob,abolished) values('" + store + "','" + style + "','" + fprice + "','" + convip + "','" + pot + "','" + fob + "','" + abolished + "')";
             // True only when a row was inserted.
             return (OleDbHelp.ExecuteNonQuery(System.Data.CommandType.Text, insertconn) > 0);
         }

@@ -90,6 +90,7 @@ namespace pos.ClientDataAccess
             string strtype_name = row["type_name"].ToString(); //--类型名称
             string strup_amount = row["up_amount"].ToString(); //--最低金额
 			string strabolished = row["abolished"].ToString();//--废除标志
+			if (strabolished.Length == 0) strabolished = "0";
 
 			// An empty disc_type would leave "values(," in the SQL, so it falls back to 0.
 			if (strdisc_type.Length == 0)//会员类型
@@ -98,10 +99,9 @@ namespace pos.ClientDataAccess
             }
 			
 			string strSql;
-            // abolished is always written as 0, whatever the row holds; up_amount is sent quoted
-            // and left to Access to convert.
+            // up_amount and abolished are sent quoted and left to Access to convert.
             strSql = @"insert into tc_vip(disc_type,type_name,up_amount,abolished) values(" +
-                    strdisc_type + ",'" + EscapeSql(strtype_name) + "','" + EscapeSql(strup_amount) + "',0) ";
+                    strdisc_type + ",'" + EscapeSql(strtype_name) + "','" + EscapeSql(strup_amount) + "','" + EscapeSql(strabolished) + "') ";
 			int result = DABase.OleDbHelp.ExecuteNonQuery(CommandType.Text, strSql);
 			return result >= 0;
 		}

@@ -228,7 +228,7 @@ namespace pos.ClientDataAccess
 
         public td_RetailData GetRetialDataBydt(DataSet ds, DateTime dt)
         {
-            string commandText = "SELECT b.sku as t_sku,sum(b.qty) as t_qty, b.price as t_price FROM td_saled a,td_saled_dt b WHERE a.ref_no=b.ref_no and a.state=1 and a.post_date=#" + dt.ToShortDateString() + "# group by b.sku ,b.qty , b.price";
+            string commandText = "SELECT b.sku as t_sku,sum(b.qty) as t_qty, b.price as t_price FROM td_saled a,td_saled_dt b WHERE a.ref_no=b.ref_no and a.state=1 and a.post_date=#" + dt.ToShortDateString() + "# group by b.sku , b.price";
             return (td_RetailData)FillDataSet(ds, commandText, "td_saled");
         }
 

@@ -97,8 +97,8 @@ namespace pos.ClientDataAccess
             string strpaynum = row["paynum"].ToString();//付款金额
 
             string ticketId = row["ticketId"].ToString();//收款券号
-            // Here an empty voucher amount is not replaced with "0", unlike td_saled_dt1DA.
-            string ticketAmount = row["ticketAmount"].ToString();//收款券冲抵金额
+            // An empty voucher amount is written as "0", as in td_saled_dt1DA.
+            string ticketAmount = row["ticketAmount"].ToString()==""?"0":row["ticketAmount"].ToString();//收款券冲抵金额
             string IfChange = row["IfChange"].ToString();//找零标志
 
             string strpayContrlType = row["payContrlType"].ToString();//付款明细的类型相关信息

@@ -247,7 +247,7 @@ namespace pos.ClientDataAccess
 
 		public td_saled_dtData GetOprRecordByDate(string datebegin, string dateend)
 		{
-			string sql = @"SELECT a.opr AS sales, sum(b.price*b.qty) AS TOldAmount, sum(b.amount) AS TAmount, sum(b.qty) AS TQty, sum(b.amount)/sum(b.price*b.qty) AS discount"
+			string sql = @"SELECT a.opr AS sales, sum(b.price*b.qty) AS TOldAmount, sum(b.amount) AS TAmount, sum(b.qty) AS TQty, IIf(sum(b.price*b.qty)=0,0,sum(b.amount)/sum(b.price*b.qty)) AS discount"
 				+ @" FROM td_saled AS a, td_saled_dt AS b WHERE a.ref_no=b.ref_no and a.state = 1 and a.post_date >= #" + SqlDate(datebegin) + @"# and  a.post_date <= #"
 				+ SqlDate(dateend) + @"# GROUP BY a.opr ";
 			return (td_saled_dtData)FillDataSet(new td_saled_dtData(), sql, "td_saled_dt");
@@ -265,8 +265,9 @@ namespace pos.ClientDataAccess
 
 		public td_saled_dtData GetFakeSkuRecordByDate(string datebegin, string dateend, double rate)
 		{
-			string sql = @"SELECT a.sku, a.style, a.[size],a.[clr],a.price, sum(a.amount) *" + rate + @" AS TAmount, IIf(sum(a.qty)=0,0,sum(a.amount)/sum(a.qty)) * " + rate + @" AS fprice, sum(a.price*a.qty) AS TOldAmount, "
-				+ @" IIf(sum(a.qty)=0,0,sum(a.amount)/sum(a.price*a.qty))*" + rate + @" AS discount  ,sum(a.qty) as TQty"
+			string rateText = rate.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			string sql = @"SELECT a.sku, a.style, a.[size],a.[clr],a.price, sum(a.amount) *" + rateText + @" AS TAmount, IIf(sum(a.qty)=0,0,sum(a.amount)/sum(a.qty)) * " + rateText + @" AS fprice, sum(a.price*a.qty) AS TOldAmount, "
+				+ @" IIf(sum(a.price*a.qty)=0,0,sum(a.amount)/sum(a.price*a.qty))*" + rateText + @" AS discount  ,sum(a.qty) as TQty"
 				+ @"  FROM td_saled_dt AS a, td_saled AS b "
 				+ @" WHERE a.ref_no=b.ref_no and b.state = 1 and b.post_date >= #" + SqlDate(datebegin) + @"# and  b.post_date <= #"
 				+ SqlDate(dateend) + @"#  GROUP BY a.sku, a.style, a.price,a.[size],a.[clr] ";

@@ -30,12 +30,12 @@ namespace pos.ClientDataAccess.DABase
 		}
 
 		/// <summary>
-		/// hasTrans is ignored. The call runs without a transaction and closes the shared
-		/// connection afterwards.
+		/// With hasTrans the call joins the transaction and leaves the shared connection open;
+		/// otherwise it runs without one and closes the shared connection afterwards.
 		/// </summary>
 		public static int ExecuteNonQuery(string cmdText,bool hasTrans)
 		{
-			return OdbcHelp.ExecuteNonQuery(CommandType.Text,cmdText);
+			return hasTrans ? OdbcHelp.ExecuteNonQuery(CommandType.Text,cmdText,true) : OdbcHelp.ExecuteNonQuery(CommandType.Text,cmdText);
 		}
 
 		public static int ExecuteNonQuery(CommandType type,string cmdText)
@@ -55,6 +55,7 @@ namespace pos.ClientDataAccess.DABase
 				_connection.Open();
 
 			OdbcCommand cmd = new OdbcCommand(cmdText,_connection);
+			cmd.CommandType = type;
 			int i = 0;
 			try
 			{
@@ -89,6 +90,7 @@ namespace pos.ClientDataAccess.DABase
 				_connection.Open(); 
 			
 			OdbcCommand command = new OdbcCommand(cmdText,_connection);
+			command.CommandType = type;
 			// With hasTrans but no begun transaction, the command runs without one.
 			if(hasTrans && _transaction!=null) command.Transaction=_transaction;
 			int returnValue=command.ExecuteNonQuery();
@@ -136,7 +138,6 @@ namespace pos.ClientDataAccess.DABase
 				//確定連線是否開啟
 				connection.Open();
 			
-				// This is the only overload here that applies the type argument.
 				OdbcCommand command = new OdbcCommand();
 				command.Connection= connection;
 				command.CommandType = type;
@@ -245,7 +246,9 @@ namespace pos.ClientDataAccess.DABase
 				_connection.Open();
 
 			OdbcCommand cmd = new OdbcCommand(cmdText,_connection);
-			
+			cmd.CommandType = type;
+			// While a transaction is pending the query runs in it, and the connection stays open.
+			cmd.Transaction = _transaction;
 			try
 			{
 				object o = cmd.ExecuteScalar();
@@ -258,8 +261,8 @@ namespace pos.ClientDataAccess.DABase
 			}
 			finally
 			{
-				// Closing in finally means ExecuteScalar also ends any pending transaction.
-				_connection.Close();
+				if(_transaction == null)
+					_connection.Close();
 			}
 
 		}
@@ -319,9 +322,8 @@ namespace pos.ClientDataAccess.DABase
 			}
 			finally
 			{
-				// _transaction is not cleared after commit or rollback. Later hasTrans calls still
-				// attach the finished transaction.
 				_connection.Close();			
+				_transaction = null;
 			}
 		}
 
@@ -341,6 +343,7 @@ namespace pos.ClientDataAccess.DABase
 			finally
 			{
 				_connection.Close();            
+				_transaction = null;
 			}
 			// Always returns false, even after a successful rollback, so CommitTransaction reports
 			// any failure as false.

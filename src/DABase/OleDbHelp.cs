@@ -52,9 +52,9 @@ namespace pos.ClientDataAccess.DABase
 		///</summary> 
 		public static int ExecuteNonQuery(string cmdText, bool hasTrans)
 		{
-			// hasTrans is ignored here. The call runs without the transaction and closes the
-			// shared connection when it finishes.
-			return OleDbHelp.ExecuteNonQuery(CommandType.Text, cmdText);
+			// With hasTrans the call joins the transaction and leaves the shared connection open;
+			// otherwise it runs on its own and closes the connection when it finishes.
+			return hasTrans ? OleDbHelp.ExecuteNonQuery(CommandType.Text, cmdText, true) : OleDbHelp.ExecuteNonQuery(CommandType.Text, cmdText);
 		}
 
 		///<summary>
@@ -80,6 +80,7 @@ namespace pos.ClientDataAccess.DABase
 
 			//创建command
 			OleDbCommand cmd = new OleDbCommand(cmdText,_connection);
+			cmd.CommandType = type;
 			//执行返回行数
 			int result = 0;
 			// Any failure is logged and reported as -1. Callers that test ">= 0" therefore count
@@ -122,6 +123,7 @@ namespace pos.ClientDataAccess.DABase
 		
 				//需要事务
 				OleDbCommand cmd = new OleDbCommand(cmdText,_connection);
+				cmd.CommandType = type;
 				// The command joins the transaction only when hasTrans is true and a transaction
 				// has been started. Otherwise it runs on its own.
 				if(hasTrans && OleDbHelp._transaction!=null)
@@ -286,6 +288,9 @@ namespace pos.ClientDataAccess.DABase
                 _connection.Open();
             
 			OleDbCommand cmd = new OleDbCommand(cmdText,_connection);
+			cmd.CommandType = type;
+			// While a transaction is pending the query runs in it, and the connection stays open.
+			cmd.Transaction = _transaction;
 			try
 			{
 				// ExecuteScalar returns null when there are no rows. It returns DBNull.Value when
@@ -302,7 +307,8 @@ namespace pos.ClientDataAccess.DABase
             }
             finally
             {
-                _connection.Close();
+                if(_transaction==null)
+                    _connection.Close();
             }
 		}
 
@@ -320,8 +326,8 @@ namespace pos.ClientDataAccess.DABase
 		///</summary> 
         public static bool BeginTransaction()
 		{
-            // A fresh connection replaces the old one. The old connection is not closed here.
-            _connection = null;
+            // A fresh connection replaces the old one, which is closed first.
+            DeConStructor();
             if (_connection == null)
             {
                 _connection = new OleDbConnection();
@@ -367,6 +373,7 @@ namespace pos.ClientDataAccess.DABase
             finally
             {
                 _connection.Close();
+                _transaction = null;
             }
 		}
 
@@ -392,6 +399,7 @@ namespace pos.ClientDataAccess.DABase
 			finally
 			{
                 _connection.Close();
+                _transaction = null;
 			}
 			return false;
 		}	

@@ -39,9 +39,9 @@ namespace pos.ClientDataAccess.DABase
 		///</summary> 
 		public static int ExecuteNonQuery(string cmdText,bool hasTrans)
 		{
-			// hasTrans is ignored here. The call runs without the transaction and closes the
-			// shared connection.
-			return OleDbRetailHelp.ExecuteNonQuery(CommandType.Text,cmdText);
+			// With hasTrans the call joins the transaction and leaves the shared connection open;
+			// otherwise it runs on its own and closes the shared connection.
+			return hasTrans ? OleDbRetailHelp.ExecuteNonQuery(CommandType.Text,cmdText,true) : OleDbRetailHelp.ExecuteNonQuery(CommandType.Text,cmdText);
 		}
 
 		///<summary>
@@ -65,6 +65,7 @@ namespace pos.ClientDataAccess.DABase
 
 			//创建command
 			OleDbCommand cmd = new OleDbCommand(cmdText,_connection);
+			cmd.CommandType = type;
 
 			//执行返回行数
 			int result = 0;
@@ -106,6 +107,7 @@ namespace pos.ClientDataAccess.DABase
 		
 				//需要事务
 				OleDbCommand cmd = new OleDbCommand(cmdText,_connection);
+				cmd.CommandType = type;
 				// The command joins the retail transaction only when hasTrans is true and a
 				// transaction has been started.
 				if(hasTrans && OleDbRetailHelp._transaction!=null)
@@ -263,6 +265,10 @@ namespace pos.ClientDataAccess.DABase
 			if(_connection.State!=ConnectionState.Open)
                 _connection.Open();
 			OleDbCommand cmd = new OleDbCommand(cmdText,_connection);
+			cmd.CommandType = type;
+			// While a retail transaction is pending the query runs in it, and the connection stays
+			// open.
+			cmd.Transaction = _transaction;
 			try
 			{
 				// A null result can mean either no rows or an error.
@@ -276,7 +282,8 @@ namespace pos.ClientDataAccess.DABase
             }
             finally
             {
-                _connection.Close();
+                if(_transaction==null)
+                    _connection.Close();
             }
 		}
 
@@ -294,8 +301,8 @@ namespace pos.ClientDataAccess.DABase
 		///</summary> 
         public static bool BeginTransaction()
 		{
-            // A fresh connection replaces the old one without closing the old one.
-            _connection = null;
+            // A fresh connection replaces the old one, which is closed first.
+            DeConStructor();
             if (_connection == null)
             {
                 _connection = new OleDbConnection();
@@ -341,6 +348,7 @@ namespace pos.ClientDataAccess.DABase
             finally
             {
                 _connection.Close();
+                _transaction = null;
             }
 		}
 
@@ -366,6 +374,7 @@ namespace pos.ClientDataAccess.DABase
 			finally
 			{
                 _connection.Close();
+                _transaction = null;
 			}
 			return false;
 		}	

@@ -87,7 +87,7 @@ namespace pos.ClientDataAccess.DABase
 			if(!(hasTrans?BeginTransaction():DBOpen()))
 			return null;
 			
-			_dataAdatper.SelectCommand.CommandType= CommandType.Text ;
+			_dataAdatper.SelectCommand.CommandType= type ;
 			_dataAdatper.SelectCommand.CommandText=cmdText; 
 			try 
 			{
@@ -127,7 +127,7 @@ namespace pos.ClientDataAccess.DABase
 			if(!(hasTrans?BeginTransaction():DBOpen()))
 			return null;
 			
-			_dataAdatper.SelectCommand.CommandType= CommandType.Text ;
+			_dataAdatper.SelectCommand.CommandType= type ;
 			_dataAdatper.SelectCommand.CommandText=cmdText;
 			_dataAdatper.SelectCommand.Parameters.Clear();
 			
@@ -272,8 +272,18 @@ namespace pos.ClientDataAccess.DABase
         private bool BeginTransaction()
         {
 			bool _bReturn=DBOpen();
-			
-			_transaction=_connection.BeginTransaction();
+			if(!_bReturn)
+				return false;
+			try
+			{
+				_transaction=_connection.BeginTransaction();
+			}
+			catch(Exception e)
+			{
+				// A transaction still pending from an earlier fill cannot be begun again.
+				ClientLogManager.WriteError(e);
+				return false;
+			}
 			_dataAdatper.SelectCommand.Transaction=_transaction;
 			return _bReturn;
 		}

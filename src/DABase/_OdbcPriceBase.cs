@@ -10,7 +10,8 @@ namespace pos.ClientDataAccess.DABase
 	/// <summary>
 	/// Data access for the BStylefprice table in the separate price database named by
 	/// XmlAppConfig.OleDbPriceConString. Each command is created once per instance and cached on
-	/// the adapter, so command text and parameters set by one call are still there for the next.
+	/// the adapter, so command text set by one call is still there for the next; parameters left
+	/// by an earlier call are cleared before the command is used again.
 	/// </summary>
 	public class _OdbcPriceBase: IDisposable
 	{
@@ -29,6 +30,7 @@ namespace pos.ClientDataAccess.DABase
 			OleDbCommand cmd = GetInsertCommand();
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = strSource;
+			cmd.Parameters.Clear();
 			try
 			{   
 				if(cmd.Connection.State != System.Data.ConnectionState.Open)
@@ -51,7 +53,8 @@ namespace pos.ClientDataAccess.DABase
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = "INSERT INTO BStylefprice(store,Style,Fprice) VALUES(@Store,@Style,@Fprice) ";
 			// These parameters take their values from the Store, Style and Fprice columns of each
-			// row in the tc_styleprice table.
+			// row in the tc_styleprice table; those of an earlier call are cleared first.
+			cmd.Parameters.Clear();
 			cmd.Parameters.Add(new OleDbParameter("@Store",OleDbType.VarWChar,20,"Store"));
 			cmd.Parameters.Add(new OleDbParameter("@Style",OleDbType.VarWChar,20,"Style"));
 			cmd.Parameters.Add(new OleDbParameter("@Fprice",OleDbType.Double,20,"Fprice"));
@@ -61,6 +64,7 @@ namespace pos.ClientDataAccess.DABase
             // The update matches on Style alone, so a style's price is set for every store that
             // has that style.
             cmd2.CommandText = "Update BStylefprice set Fprice = @Fprice where Style = @Style";
+			cmd2.Parameters.Clear();
 			cmd2.Parameters.Add(new OleDbParameter("@Fprice",OleDbType.Double,20,"Fprice"));
 			cmd2.Parameters.Add(new OleDbParameter("@Style",OleDbType.VarWChar,20,"Style"));
 			try
@@ -177,6 +181,7 @@ namespace pos.ClientDataAccess.DABase
 			OleDbCommand cmd = GetUpdateCommand();
 			cmd.CommandType = CommandType.Text;
 			cmd.CommandText = strSource;
+			cmd.Parameters.Clear();
 			try
 			{
 				if(cmd.Connection.State != System.Data.ConnectionState.Open)
@@ -266,9 +271,8 @@ namespace pos.ClientDataAccess.DABase
 		}
 		
 		/// <summary>
-		/// Cached commands receive Transaction only when they are first created. Only commands
-		/// created after this call join the transaction, and for the select command only when it is
-		/// created through GetTSelectCommand.
+		/// Each Get*Command call hands its cached command the transaction begun here, or none once
+		/// it is committed or rolled back.
 		/// </summary>
 		public bool BeginTransaction()
 		{
@@ -312,8 +316,8 @@ namespace pos.ClientDataAccess.DABase
 		}
 
 		/// <summary>
-		/// Creates the shared select command on first use. Unlike GetTSelectCommand, it never
-		/// attaches a transaction.
+		/// Creates the shared select command on first use. Like GetTSelectCommand, it attaches the
+		/// current transaction.
 		/// </summary>
 		protected OleDbCommand GetSelectCommand()
 		{
@@ -323,6 +327,7 @@ namespace pos.ClientDataAccess.DABase
 				DataAdapter.SelectCommand.Connection = DataConnection;
 				DataAdapter.SelectCommand.CommandTimeout = GetTimeOut;
 			}
+			DataAdapter.SelectCommand.Transaction = oledbTransaction;
 			return DataAdapter.SelectCommand;
 		}
 		protected OleDbCommand GetTSelectCommand()
@@ -332,9 +337,8 @@ namespace pos.ClientDataAccess.DABase
 				DataAdapter.SelectCommand = new OleDbCommand();
 				DataAdapter.SelectCommand.Connection = DataConnection;
 				DataAdapter.SelectCommand.CommandTimeout = GetTimeOut;
-				if(oledbTransaction != null)
-					DataAdapter.SelectCommand.Transaction = oledbTransaction;
 			}
+			DataAdapter.SelectCommand.Transaction = oledbTransaction;
 			return DataAdapter.SelectCommand;
 		}
 		protected OleDbCommand GetInsertCommand()
@@ -344,9 +348,8 @@ namespace pos.ClientDataAccess.DABase
 				DataAdapter.InsertCommand = new OleDbCommand();
 				DataAdapter.InsertCommand.Connection = DataConnection;
 				DataAdapter.InsertCommand.CommandTimeout = GetTimeOut;
-				if(oledbTransaction != null)
-					DataAdapter.InsertCommand.Transaction = oledbTransaction;
 			}
+			DataAdapter.InsertCommand.Transaction = oledbTransaction;
 			return DataAdapter.InsertCommand;
 		}
 		protected OleDbCommand GetUpdateCommand()
@@ -356,9 +359,8 @@ namespace pos.ClientDataAccess.DABase
 				DataAdapter.UpdateCommand = new OleDbCommand();
 				DataAdapter.UpdateCommand.Connection = DataConnection;
 				DataAdapter.UpdateCommand.CommandTimeout = GetTimeOut;
-				if(oledbTransaction != null)
-					DataAdapter.UpdateCommand.Transaction = oledbTransaction;
 			}
+			DataAdapter.UpdateCommand.Transaction = oledbTransaction;
 			return DataAdapter.UpdateCommand;
 		}
 		protected OleDbCommand GetDeleteCommand()
@@ -368,9 +370,8 @@ namespace pos.ClientDataAccess.DABase
 				DataAdapter.DeleteCommand = new OleDbCommand();
 				DataAdapter.DeleteCommand.Connection = DataConnection;
 				DataAdapter.DeleteCommand.CommandTimeout = GetTimeOut;
-				if(oledbTransaction != null)
-					DataAdapter.DeleteCommand.Transaction = oledbTransaction;
 			}
+			DataAdapter.DeleteCommand.Transaction = oledbTransaction;
 			return DataAdapter.DeleteCommand;
 		}
 	}

@@ -129,8 +129,7 @@ namespace pos.ClientDataAccess.DABase
 					return null;
 				}
 			}
-			// The type argument is ignored and every command runs as text.
-			_dataAdatper.SelectCommand.CommandType = CommandType.Text;
+			_dataAdatper.SelectCommand.CommandType = type;
 			_dataAdatper.SelectCommand.CommandText = cmdText;
 			try
 			{
@@ -181,7 +180,7 @@ namespace pos.ClientDataAccess.DABase
 					return null;
 				}
 			}
-			_dataAdatper.SelectCommand.CommandType = CommandType.Text;
+			_dataAdatper.SelectCommand.CommandType = type;
 			_dataAdatper.SelectCommand.CommandText = cmdText;
 			// The shared select command's earlier parameters are cleared. A null parms array throws
 			// before the try block.
@@ -306,9 +305,18 @@ namespace pos.ClientDataAccess.DABase
 		private bool BeginTransaction()
 		{
 			 bool success=this.DBOpen();
-			 // BeginTransaction runs even when DBOpen returned false, so a failed open surfaces as
-			 // an exception here rather than as false.
-			 this._transaction  = this._connection.BeginTransaction();
+			 if(!success)
+				return false;
+			 try
+			 {
+				this._transaction  = this._connection.BeginTransaction();
+			 }
+			 catch (Exception ev)
+			 {
+				// A transaction still pending from an earlier fill cannot be begun again.
+				pos.ClientConfig.ClientLogManager.WriteError(ev);
+				return false;
+			 }
 			 this._dataAdatper.SelectCommand.Transaction = this._transaction;
 			return success;
 		}

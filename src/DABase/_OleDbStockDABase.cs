@@ -39,11 +39,12 @@ namespace pos.ClientDataAccess.DABase
 		/// <returns></returns>
 		public bool Insert(string strSource)
 		{
-			// The insert command is cached on the adapter, so CommandText and Parameters from
-			// earlier calls remain until overwritten.
+			// The insert command is cached on the adapter; CommandText is overwritten and the
+			// Parameters of an earlier ParameterInsert are cleared.
 			OleDbCommand insertCmd = GetInsertCommand();
 			insertCmd.CommandType = CommandType.Text;
 			insertCmd.CommandText = strSource;
+			insertCmd.Parameters.Clear();
 			try
 			{
 				if(insertCmd.Connection.State != ConnectionState.Open)
@@ -72,8 +73,8 @@ namespace pos.ClientDataAccess.DABase
 			// the same order as the VALUES list.
 			insertCmd.CommandText = "INSERT INTO TAccStock(Sku,Qty,RetailQty,Store) VALUES(@Sku,@Qty,@RetailQty,@Store) ";
 
-			// Parameters are appended on every call and never cleared, so a second call leaves a
-			// duplicate set on the cached command.
+			// The cached command's parameters from an earlier call are cleared first.
+			insertCmd.Parameters.Clear();
 			insertCmd.Parameters.Add(new OleDbParameter("@Sku"   ,OleDbType.VarChar,20,"Sku"));
 			insertCmd.Parameters.Add(new OleDbParameter("@Qty",OleDbType.Integer,4,"Qty"));
 			insertCmd.Parameters.Add(new OleDbParameter("@RetailQty",OleDbType.Integer,4,"RetailQty"));
@@ -319,8 +320,7 @@ namespace pos.ClientDataAccess.DABase
 				if(oledbConnection .State != ConnectionState.Open)
 					oledbConnection .Open();
 
-				// Commands cached before this call keep no transaction. Only commands created
-				// afterwards by the Get*Command methods pick it up.
+				// Each Get*Command call hands its cached command this transaction.
 				oledbTransaction= oledbConnection .BeginTransaction();
 				return true;
 			}
@@ -357,6 +357,7 @@ namespace pos.ClientDataAccess.DABase
 				DataAdapter.SelectCommand.Connection = this.DataConnection;
 				DataAdapter.SelectCommand.CommandTimeout = this.GetTimeOut;
 			}
+			DataAdapter.SelectCommand.Transaction = oledbTransaction;
 
 			return DataAdapter.SelectCommand;
 		}
@@ -369,11 +370,8 @@ namespace pos.ClientDataAccess.DABase
 				DataAdapter.SelectCommand = new OleDbCommand();
 				DataAdapter.SelectCommand.Connection = this.DataConnection;
 				DataAdapter.SelectCommand.CommandTimeout = this.GetTimeOut;
-				// The transaction is attached only when the command is first created, so a later
-				// transaction never reaches a command already cached.
-				if(oledbTransaction  != null)
-					DataAdapter.SelectCommand.Transaction = oledbTransaction ;
 			}
+			DataAdapter.SelectCommand.Transaction = oledbTransaction;
 
 			return DataAdapter.SelectCommand;
 		}
@@ -386,9 +384,8 @@ namespace pos.ClientDataAccess.DABase
 				DataAdapter.InsertCommand = new OleDbCommand();
 				DataAdapter.InsertCommand.Connection = this.DataConnection;
 				DataAdapter.InsertCommand.CommandTimeout = this.GetTimeOut;
-				if(oledbTransaction  != null)
-					DataAdapter.InsertCommand.Transaction = oledbTransaction ;
 			}
+			DataAdapter.InsertCommand.Transaction = oledbTransaction;
 
 			return DataAdapter.InsertCommand;
 		}
@@ -402,9 +399,8 @@ namespace pos.ClientDataAccess.DABase
 				DataAdapter.UpdateCommand = new OleDbCommand();
 				DataAdapter.UpdateCommand.Connection = this.DataConnection;
 				DataAdapter.UpdateCommand.CommandTimeout = this.GetTimeOut;
-				if(oledbTransaction  != null)
-					DataAdapter.UpdateCommand.Transaction = oledbTransaction ;
 			}
+			DataAdapter.UpdateCommand.Transaction = oledbTransaction;
 
 			return DataAdapter.UpdateCommand;
 		}
@@ -417,9 +413,8 @@ namespace pos.ClientDataAccess.DABase
 				DataAdapter.DeleteCommand = new OleDbCommand();
 				DataAdapter.DeleteCommand.Connection = this.DataConnection;
 				DataAdapter.DeleteCommand.CommandTimeout = this.GetTimeOut;
-				if(oledbTransaction  != null)
-					DataAdapter.DeleteCommand.Transaction = oledbTransaction ;
 			}
+			DataAdapter.DeleteCommand.Transaction = oledbTransaction;
 
 			return DataAdapter.DeleteCommand;
 		}
