@@ -25,6 +25,10 @@ namespace pos.ClientDataAccess.Tests
             OleDbHelp.ExecuteNonQuery(CommandType.Text, "insert into TDefClr(Clr,ClrName) values('GR','Green')", true);
             Assert.False(OleDbHelp.RollbackTransaction());
             Assert.Equal(2L, OleDbHelp.ExecuteScalar("select count(*) from TDefClr"));
+            Assert.True(OleDbHelp.BeginTransaction());
+            Assert.Equal(1, OleDbHelp.ExecuteNonQuery("insert into TDefClr(Clr,ClrName) values('YL','Yellow')", true));
+            Assert.Equal(3L, OleDbHelp.ExecuteScalar("select count(*) from TDefClr"));
+            Assert.True(OleDbHelp.CommitTransaction());
         }
 
         [Fact]
@@ -52,7 +56,8 @@ namespace pos.ClientDataAccess.Tests
             OleDbRetailHelp.ExecuteNonQuery(CommandType.Text, "update sys_parm set pvalue='R0100010'", true);
             Assert.False(OleDbRetailHelp.RollbackTransaction());
             Assert.True(OleDbRetailHelp.BeginTransaction());
-            OleDbRetailHelp.ExecuteNonQuery(CommandType.Text, "delete from sys_parm", true);
+            Assert.Equal(1, OleDbRetailHelp.ExecuteNonQuery("delete from sys_parm", true));
+            Assert.Equal(0L, OleDbRetailHelp.ExecuteScalar("select count(*) from sys_parm"));
             Assert.True(OleDbRetailHelp.CommitTransaction());
             Assert.Equal(0L, OleDbRetailHelp.ExecuteScalar("select count(*) from sys_parm"));
         }
@@ -76,7 +81,8 @@ namespace pos.ClientDataAccess.Tests
             reader.Close();
 
             Assert.True(OdbcHelp.BeginTransaction());
-            OdbcHelp.ExecuteNonQuery(CommandType.Text, "insert into till_log values ('A2', 1)", true);
+            Assert.Equal(1, OdbcHelp.ExecuteNonQuery("insert into till_log values ('A2', 1)", true));
+            Assert.Equal(2L, System.Convert.ToInt64(OdbcHelp.ExecuteScalar("select count(*) from till_log")));
             Assert.True(OdbcHelp.CommitTransaction());
             Assert.Equal("A2", OdbcHelp.ExecuteScalar("select ref_no from till_log where amount = 1"));
         }
@@ -137,6 +143,7 @@ namespace pos.ClientDataAccess.Tests
             {
                 da.FillDataSet(new DataSet(), sql, new[] { first }, table);
                 DataSet data = da.FillDataSet(new DataSet(), sql, new[] { second }, table, CommandType.Text, true);
+                Assert.Null(da.FillDataSet(new DataSet(), sql, new[] { second }, table, CommandType.Text, true));
                 return Rows(data, table)[0][0];
             }
         }

@@ -136,6 +136,10 @@ namespace pos.ClientDataAccess.Tests
             Assert.Equal(1L, attribs["a1"]);
             Assert.Equal(2, new tc_skuDA().GetIntercept().Count);
             Assert.True(new tc_skuDA().CheckExist("ST1RDM"));
+            MainSql("update tc_style set sizeg_id='G1' where style='ST1'");
+            MainSql("insert into TDefSizeRel(sizeGid,[size],Matrixcol) values('G1','M',1)");
+            MainSql("insert into TDefSizeRel(sizeGid,[size],Matrixcol) values('G2','M',1)");
+            Assert.Single(Rows(new tc_skuDA().GetDataByStyleOne("ST1"), tc_skuData.TableName));
 
             DataSet data = new tc_skuDA().GetDataAll();
             NewRow(data, tc_skuData.TableName, "sku", "ST1RDL", "style", "ST1", "clr", "RD", "size", "L", "abolished", 0);
@@ -263,6 +267,23 @@ namespace pos.ClientDataAccess.Tests
         }
         #endregion
 
+        [Fact]
+        public void InsertRow_KeepsTheAbolishedFlagOfTheRow()
+        {
+            Assert.True(new sys_userDA().InsertRow(NewRow(new sys_userDA().GetDataAll(), "sys_user", "user_id", "U09", "abolished", 1)));
+            Assert.True(new tc_stuffDA().InsertRow(NewRow(new tc_stuffDA().GetDataAll(), "tc_stuff", "emp_id", "E09", "abolished", 1)));
+            Assert.True(new tc_storeDA().InsertRow(NewRow(new tc_storeDA().GetDataAll(), tc_storeData.TableName, "store", "S09", "abolished", 1)));
+            Assert.True(new tc_skuDA().InsertRow(NewRow(new tc_skuDA().GetDataAll(), tc_skuData.TableName, "sku", "K09", "abolished", 1)));
+            Assert.True(new tc_styleDA().InsertRow(NewRow(new tc_styleDA().GetDataAll(), "tc_style", "style", "ST9", "abolished", 1)));
+            Assert.True(new tc_stylepriceDA().InsertRow(NewRow(new tc_stylepriceDA().GetDataAll(), "tc_styleprice", "style", "ST9", "abolished", 1)));
+            Assert.True(new tc_vipDA().InsertRow(NewRow(new tc_vipDA().GetDataAll(), "tc_vip", "disc_type", 9, "abolished", 1)));
+            Assert.True(new tc_custlevelbrandDA().InsertRow(NewRow(new tc_custlevelbrandDA().GetDataAll(), "tc_custlevelbrand", "disc_type", 9, "abolished", 1)));
+            Assert.True(new tc_paywayDA().InsertRow(NewRow(new tc_paywayDA().GetDataFull(), "tc_payway", "payway", "09", "abolished", 1)));
+            Assert.True(new tc_posdiscountDA().InsertRow(NewRow(new tc_posdiscountDA().GetDataAll(), "tc_posdiscount", "id", 9, "Createtime", new DateTime(2026, 2, 1), "abolished", 1)));
+            foreach (string table in new[] { "sys_user", "tc_stuff", "tc_store", "tc_sku", "tc_style", "tc_styleprice", "tc_vip", "tc_custlevelbrand", "tc_payway", "tc_posdiscount" })
+                Assert.True(1L.Equals(OleDbHelp.ExecuteScalar("select count(*) from " + table + " where abolished = 1")), table);
+        }
+
         #region Payment methods, till discounts and stock
         [Fact]
         public void TcPayway_ListsPaymentMethodsWithAndWithoutTheReservedCodes()
@@ -353,6 +374,7 @@ namespace pos.ClientDataAccess.Tests
             Assert.False(new TDefDiscountDA().Adddiscount());
             Assert.Empty(Rows(new TDefDiscountDA().GetDiscount(), "TDefDiscount"));
             MainSql("insert into TDefDiscount(id,viptype,normaldis) values(1,'GOLD','0.9')");
+            Assert.Equal("GOLD", Rows(new TDefDiscountDA().GetDiscount(), "TDefDiscount")[0]["viptype"]);
             DataRow discount = Rows(new TDefDiscountDA().GetVIPDiscount("GOLD"), "TDefDiscount")[0];
             Assert.Equal(1L, discount["flowno"]);
             Assert.Equal("0.9", discount["normaldis"]);

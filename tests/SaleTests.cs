@@ -59,9 +59,11 @@ namespace pos.ClientDataAccess.Tests
             Assert.True(da.UpdateHdState("S0100001"));
             Assert.Empty(Rows(new td_saledDA().GetHDAllState(), "td_saled"));
 
+            OleDbRetailHelp.ExecuteNonQuery("insert into td_saled_dt(ref_no,line,sku,qty,price) values('S0100001',3,'ST1RDM',2,100)", false);
             td_RetailData report = new td_saledDA().GetRetialDataBydt(new td_RetailData(), Day);
             new td_saledDA().GetRetialDataPayWayBydt(report, Day);
-            Assert.Equal(2L, Rows(report, "td_saled")[0]["t_qty"]);
+            Assert.Equal(4L, Rows(report, "td_saled")[0]["t_qty"]);
+            Assert.Single(Rows(report, "td_saled"));
             Assert.Equal(150.0, Rows(report, "td_saled_dt1")[0]["paynum"]);
         }
 
@@ -115,6 +117,9 @@ namespace pos.ClientDataAccess.Tests
             Assert.Equal("[M]Medium", sku["size"]);
             Assert.Equal("[RD]Red", sku["clr"]);
             Assert.Equal(0.75, sku["discount"]);
+            OleDbRetailHelp.ExecuteNonQuery("insert into td_saled_dt(ref_no,line,sku,style,qty,price,amount) values('S0100002',3,'ST1RDS','ST1',1,0,0)", false);
+            DataRow gift = new td_saled_dtDA().GetFakeSkuRecordByDate(day, day, 0.5).Tables["td_saled_dt"].Select("sku = 'ST1RDS'")[0];
+            Assert.Equal(0.0, gift["discount"]);
             Assert.Equal("[U01]Ana", Rows(new td_saled_dtDA().GetReportDCRetail(day, day), "RetailQuery")[0]["opr"]);
         }
 
@@ -140,6 +145,8 @@ namespace pos.ClientDataAccess.Tests
             Assert.True(da.InsertRow(NewRow(da.GetPayWay(""), "td_saled_dt1ys", "ref_no", "S0100001", "line", 1, "payway", "01", "paynum", 150.0,
                 "payContrlType", "F", "feeDis", 0.006, "countMult", 1.0)));
             Assert.Equal(0.006, Rows(new td_saled_dt1ysDA().GetPayWay("S0100001"), "td_saled_dt1ys")[0]["feeDis"]);
+            Assert.True(da.InsertTicketPayRow(NewRow(da.GetPayWay(""), "td_saled_dt1ys", "ref_no", "S0100001", "line", 2, "payway", "01", "paynum", 10.0), "09", false));
+            Assert.Equal(0.0, new td_saled_dt1ysDA().GetPayWay("S0100001").Tables["td_saled_dt1ys"].Select("line = 2")[0]["TicketAmount"]);
             string day = Day.ToString("yyyy-MM-dd");
             Assert.Equal("Cash", Rows(new td_saled_dt1ysDA().GetPayWayAmount(day, day, "S01"), "td_saled_dt1ys")[0]["describ"]);
             Assert.True(new td_saled_dt1ysDA().DeleteByRefNo("S0100001", false));

@@ -30,16 +30,18 @@ namespace pos.ClientDataAccess.Tests
         public void OleDbStockDABase_RollsBackWhatItsTransactionWrote()
         {
             TaccStockDA da = new TaccStockDA();
+            Assert.True(da.Insert("insert into TaccStock(Store,Sku,Qty) values('S02','ST1RDM',1)"));
             Assert.True(da.BeginTransaction());
             Assert.True(da.Insert("insert into TaccStock(Store,Sku,Qty) values('S01','ST1RDM',1)"));
+            Assert.True(da.Exist("TaccStock", "Store", "S01"));
             da.RollbackTransaction();
-            Assert.False(da.Exist("TaccStock", "Sku", "ST1RDM"));
+            Assert.False(da.Exist("TaccStock", "Store", "S01"));
 
             TaccStockDA committed = new TaccStockDA();
             Assert.True(committed.BeginTransaction());
             Assert.True(committed.Insert("insert into TaccStock(Store,Sku,Qty) values('S01','ST1RDM',1)"));
             committed.CommitTransaction();
-            Assert.True(new TaccStockDA().Exist("TaccStock", "Sku", "ST1RDM"));
+            Assert.True(new TaccStockDA().Exist("TaccStock", "Store", "S01"));
         }
 
         [Fact]
@@ -58,6 +60,11 @@ namespace pos.ClientDataAccess.Tests
             Assert.Equal(49.0, Rows(price.Select("select * from BStylefprice", "tc_styleprice"), "tc_styleprice")[0]["Fprice"]);
             Assert.True(price.Delete("delete from BStylefprice"));
             Assert.False(price.Exist("AB100"));
+            Assert.True(price.BeginTransaction());
+            Assert.True(price.Insert("insert into BStylefprice(store,Style,Fprice) values('S01','CD200',10)"));
+            Assert.True(price.Exist("CD200"));
+            price.RollbackTransaction();
+            Assert.False(price.Exist("CD200"));
         }
     }
 }
