@@ -16,7 +16,7 @@ namespace pos.ClientDataAccess.DABase
         private string _conString=string.Concat("DSN=",XmlAppConfig.MyDSN);
         private OdbcConnection _connection =null;
         private OdbcCommand _command=null;
-        private OdbcDataAdapter _dataAdatper=null;
+        private OdbcDataAdapter _dataAdapter=null;
         private OdbcTransaction _transaction=null;
         protected OdbcParameter[] _parms;
 		#endregion
@@ -45,10 +45,10 @@ namespace pos.ClientDataAccess.DABase
 			if(isFill)
 			{ 
 				_command=new OdbcCommand();
-				_dataAdatper=new OdbcDataAdapter();
+				_dataAdapter=new OdbcDataAdapter();
 			
 				_command.Connection=_connection;   
-				_dataAdatper.SelectCommand=_command;
+				_dataAdapter.SelectCommand=_command;
 			}
 		}
 		#endregion
@@ -87,11 +87,11 @@ namespace pos.ClientDataAccess.DABase
 			if(!(hasTrans?BeginTransaction():DBOpen()))
 			return null;
 			
-			_dataAdatper.SelectCommand.CommandType= type ;
-			_dataAdatper.SelectCommand.CommandText=cmdText; 
+			_dataAdapter.SelectCommand.CommandType= type ;
+			_dataAdapter.SelectCommand.CommandText=cmdText; 
 			try 
 			{
-				_dataAdatper.Fill(ds,fillTable);				
+				_dataAdapter.Fill(ds,fillTable);				
 			} 
 			catch(Exception oEx)
 			{
@@ -127,18 +127,18 @@ namespace pos.ClientDataAccess.DABase
 			if(!(hasTrans?BeginTransaction():DBOpen()))
 			return null;
 			
-			_dataAdatper.SelectCommand.CommandType= type ;
-			_dataAdatper.SelectCommand.CommandText=cmdText;
-			_dataAdatper.SelectCommand.Parameters.Clear();
+			_dataAdapter.SelectCommand.CommandType= type ;
+			_dataAdapter.SelectCommand.CommandText=cmdText;
+			_dataAdapter.SelectCommand.Parameters.Clear();
 			
 			if (parms.Length >0) 
 			{
 				for ( int i = 0; i < parms.Length ; i++ ) 
-					_dataAdatper.SelectCommand.Parameters.Add ( parms[i] );
+					_dataAdapter.SelectCommand.Parameters.Add ( parms[i] );
 			}
 			try 
 			{
-				_dataAdatper.Fill(ds,fillTable);				
+				_dataAdapter.Fill(ds,fillTable);				
 			} 
 			catch(Exception oEx)
 			{
@@ -179,7 +179,7 @@ namespace pos.ClientDataAccess.DABase
             OdbcCommand _command = new OdbcCommand();
             _command.Connection = _connection;
             _command.CommandType = CommandType.Text;
-            _dataAdatper.SelectCommand = _command;
+            _dataAdapter.SelectCommand = _command;
         }
 
 
@@ -192,7 +192,7 @@ namespace pos.ClientDataAccess.DABase
             OdbcCommand _command = new OdbcCommand();
             _command.Connection = _connection;
             _command.CommandType = CommandType.Text;
-            _dataAdatper.InsertCommand = _command;
+            _dataAdapter.InsertCommand = _command;
             DBOpen();
         }
 
@@ -202,7 +202,7 @@ namespace pos.ClientDataAccess.DABase
             OdbcCommand _command = new OdbcCommand();
             _command.Connection = _connection;
             _command.CommandType = CommandType.Text;
-            _dataAdatper.UpdateCommand = _command;
+            _dataAdapter.UpdateCommand = _command;
             DBOpen();
         }
 
@@ -212,7 +212,7 @@ namespace pos.ClientDataAccess.DABase
             OdbcCommand _command = new OdbcCommand();
             _command.Connection = _connection;
             _command.CommandType = CommandType.Text;
-            _dataAdatper.DeleteCommand = _command;
+            _dataAdapter.DeleteCommand = _command;
             DBOpen();
         }
         #endregion
@@ -252,10 +252,10 @@ namespace pos.ClientDataAccess.DABase
                         _command = null;
                     }
 
-                    if (_dataAdatper != null)
+                    if (_dataAdapter != null)
                     {
-                        _dataAdatper.Dispose();
-                        _dataAdatper = null;
+                        _dataAdapter.Dispose();
+                        _dataAdapter = null;
                     }
                     if (_transaction != null)
                         _transaction = null;
@@ -284,7 +284,7 @@ namespace pos.ClientDataAccess.DABase
 				ClientLogManager.WriteError(e);
 				return false;
 			}
-			_dataAdatper.SelectCommand.Transaction=_transaction;
+			_dataAdapter.SelectCommand.Transaction=_transaction;
 			return _bReturn;
 		}
 		#endregion
@@ -300,7 +300,7 @@ namespace pos.ClientDataAccess.DABase
 
         protected OdbcDataAdapter myDbDataAdapter
         {
-            get { return _dataAdatper; }
+            get { return _dataAdapter; }
         }
 
         protected OdbcConnection myDbConnection

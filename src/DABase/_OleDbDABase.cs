@@ -15,7 +15,7 @@ namespace pos.ClientDataAccess.DABase
         private string _conString = XmlAppConfig.OleDbConString;
         private OleDbConnection _connection =null;
         private OleDbCommand _command=null;
-        private OleDbDataAdapter _dataAdatper=null;
+        private OleDbDataAdapter _dataAdapter=null;
         private OleDbTransaction _transaction=null;
         protected OleDbParameter[] _parms;
 		#endregion
@@ -42,10 +42,10 @@ namespace pos.ClientDataAccess.DABase
 			if(isFill)
 			{ 
 				_command=new OleDbCommand();
-				_dataAdatper=new OleDbDataAdapter();
+				_dataAdapter=new OleDbDataAdapter();
 			
 				_command.Connection=_connection;   
-				_dataAdatper.SelectCommand=_command;
+				_dataAdapter.SelectCommand=_command;
 			}
 		}
 		#endregion
@@ -83,11 +83,11 @@ namespace pos.ClientDataAccess.DABase
 			if(!(hasTrans?BeginTransaction():DBOpen()))
 			return null;
 			
-			_dataAdatper.SelectCommand.CommandType= type ;
-			_dataAdatper.SelectCommand.CommandText=cmdText; 
+			_dataAdapter.SelectCommand.CommandType= type ;
+			_dataAdapter.SelectCommand.CommandText=cmdText; 
 			try 
 			{
-				_dataAdatper.Fill(ds,fillTable);				
+				_dataAdapter.Fill(ds,fillTable);				
 			} 
             catch (OleDbException oleEx)
             {
@@ -128,18 +128,18 @@ namespace pos.ClientDataAccess.DABase
 			if(!(hasTrans?BeginTransaction():DBOpen()))
 			return null;
 			
-			_dataAdatper.SelectCommand.CommandType= type ;
-			_dataAdatper.SelectCommand.CommandText=cmdText;
-			_dataAdatper.SelectCommand.Parameters.Clear();
+			_dataAdapter.SelectCommand.CommandType= type ;
+			_dataAdapter.SelectCommand.CommandText=cmdText;
+			_dataAdapter.SelectCommand.Parameters.Clear();
 			
 			if (parms.Length >0) 
 			{
 				for ( int i = 0; i < parms.Length ; i++ ) 
-					_dataAdatper.SelectCommand.Parameters.Add ( parms[i] );
+					_dataAdapter.SelectCommand.Parameters.Add ( parms[i] );
 			}
 			try 
 			{
-				_dataAdatper.Fill(ds,fillTable);				
+				_dataAdapter.Fill(ds,fillTable);				
 			} 
 			catch(Exception oEx)
 			{
@@ -180,7 +180,7 @@ namespace pos.ClientDataAccess.DABase
             OleDbCommand _command = new OleDbCommand();
             _command.Connection = _connection;
             _command.CommandType = CommandType.Text;
-            _dataAdatper.SelectCommand = _command;
+            _dataAdapter.SelectCommand = _command;
         }
 
 
@@ -190,33 +190,33 @@ namespace pos.ClientDataAccess.DABase
         /// </summary>
         protected void PrepareInsert()
         {
-            this._dataAdatper.InsertCommand = null;
+            this._dataAdapter.InsertCommand = null;
             OleDbCommand _command = new OleDbCommand();
             _command.Connection = _connection;
             _command.CommandType = CommandType.Text;
-            _dataAdatper.InsertCommand = _command;
+            _dataAdapter.InsertCommand = _command;
             DBOpen();
         }
 
 
         protected void PrepareUpdate()
         {
-            this._dataAdatper.UpdateCommand = null;
+            this._dataAdapter.UpdateCommand = null;
             OleDbCommand _command = new OleDbCommand();
             _command.Connection = _connection;
             _command.CommandType = CommandType.Text;
-            _dataAdatper.UpdateCommand = _command;
+            _dataAdapter.UpdateCommand = _command;
             DBOpen();
         }
 
 
         protected void PrepareDelete()
         {
-            this._dataAdatper.DeleteCommand = null;
+            this._dataAdapter.DeleteCommand = null;
             OleDbCommand _command = new OleDbCommand();
             _command.Connection = _connection;
             _command.CommandType = CommandType.Text;
-            _dataAdatper.DeleteCommand = _command;
+            _dataAdapter.DeleteCommand = _command;
             DBOpen();
         }
         #endregion
@@ -256,10 +256,10 @@ namespace pos.ClientDataAccess.DABase
                         _command = null;
                     }
 
-                    if (_dataAdatper != null)
+                    if (_dataAdapter != null)
                     {
-                        _dataAdatper.Dispose();
-                        _dataAdatper = null;
+                        _dataAdapter.Dispose();
+                        _dataAdapter = null;
                     }
                     if (_transaction != null)
                         _transaction = null;
@@ -288,7 +288,7 @@ namespace pos.ClientDataAccess.DABase
 				ClientLogManager.WriteError(e);
 				return false;
 			}
-			_dataAdatper.SelectCommand.Transaction=_transaction;
+			_dataAdapter.SelectCommand.Transaction=_transaction;
 			return _bReturn;
 		}
 		#endregion
@@ -301,7 +301,7 @@ namespace pos.ClientDataAccess.DABase
 
         protected OleDbDataAdapter myDbDataAdapter
         {
-            get { return _dataAdatper; }
+            get { return _dataAdapter; }
         }
 
         protected OleDbConnection myDbConnection

@@ -19,7 +19,7 @@ namespace pos.ClientDataAccess.DABase
 		private string _conString = pos.ClientConfig.XmlAppConfig.OleDbRetailConString;
 		private OleDbConnection _connection = null;
 		private OleDbCommand _command = null;
-		private OleDbDataAdapter _dataAdatper = null;
+		private OleDbDataAdapter _dataAdapter = null;
 		private OleDbTransaction _transaction = null;
 
 		#endregion
@@ -33,7 +33,7 @@ namespace pos.ClientDataAccess.DABase
 
 		protected OleDbDataAdapter myDbDataAdapter
 		{
-			get{ return _dataAdatper; }
+			get{ return _dataAdapter; }
 		}
 
 		protected OleDbConnection myDbConnection
@@ -49,7 +49,7 @@ namespace pos.ClientDataAccess.DABase
 		#region Construction Functions..
 		/// <summary>
 		/// Creates the connection but does not open it. The command and adapter are built only by
-		/// the isFill overload, so with this constructor _dataAdatper stays null.
+		/// the isFill overload, so with this constructor _dataAdapter stays null.
 		/// </summary>
 		public _OleDbRetailDABase()
 		{
@@ -62,16 +62,16 @@ namespace pos.ClientDataAccess.DABase
 
 		/// <summary>
 		/// Pass true before calling FillDataSet or any Prepare method. Those methods use
-		/// _dataAdatper without a null check.
+		/// _dataAdapter without a null check.
 		/// </summary>
 		public _OleDbRetailDABase(bool isFill) : this()
 		{
 			if(isFill)
 			{
 				_command = new OleDbCommand();
-				_dataAdatper = new OleDbDataAdapter();
+				_dataAdapter = new OleDbDataAdapter();
 				_command.Connection = _connection;
-				_dataAdatper.SelectCommand = _command;
+				_dataAdapter.SelectCommand = _command;
 			}
 		}
 		#endregion
@@ -129,14 +129,14 @@ namespace pos.ClientDataAccess.DABase
 					return null;
 				}
 			}
-			_dataAdatper.SelectCommand.CommandType = type;
-			_dataAdatper.SelectCommand.CommandText = cmdText;
+			_dataAdapter.SelectCommand.CommandType = type;
+			_dataAdapter.SelectCommand.CommandText = cmdText;
 			try
 			{
 
 				// Fill adds rows to fillTable in ds, or creates it if absent. On any error the SQL
 				// text is logged alongside the exception and null is returned.
-				_dataAdatper.Fill(ds, fillTable);
+				_dataAdapter.Fill(ds, fillTable);
 			}
 			catch (OleDbException ev)
 			{
@@ -180,19 +180,19 @@ namespace pos.ClientDataAccess.DABase
 					return null;
 				}
 			}
-			_dataAdatper.SelectCommand.CommandType = type;
-			_dataAdatper.SelectCommand.CommandText = cmdText;
+			_dataAdapter.SelectCommand.CommandType = type;
+			_dataAdapter.SelectCommand.CommandText = cmdText;
 			// The shared select command's earlier parameters are cleared. A null parms array throws
 			// before the try block.
-			_dataAdatper.SelectCommand.Parameters.Clear();
+			_dataAdapter.SelectCommand.Parameters.Clear();
 			if(parms.Length>0)
 			{
 				for (int i = 0;i<parms.Length;i++)
-					_dataAdatper.SelectCommand.Parameters.Add(parms[i]);
+					_dataAdapter.SelectCommand.Parameters.Add(parms[i]);
 			}
 			try
 			{
-				_dataAdatper.Fill(ds, fillTable);
+				_dataAdapter.Fill(ds, fillTable);
 			}
 			catch (Exception ev)
 			{
@@ -219,7 +219,7 @@ namespace pos.ClientDataAccess.DABase
 			OleDbCommand cmd = new OleDbCommand();
 			cmd.Connection = this._connection;
 			cmd.CommandType = CommandType.Text;
-			_dataAdatper.SelectCommand = cmd;
+			_dataAdapter.SelectCommand = cmd;
 		}
 
 		/// <summary>
@@ -228,31 +228,31 @@ namespace pos.ClientDataAccess.DABase
 		/// </summary>
 		protected void PrepareInsert()
 		{
-			_dataAdatper.InsertCommand = null;
+			_dataAdapter.InsertCommand = null;
 			OleDbCommand cmd = new OleDbCommand();
 			cmd.Connection = _connection;
 			cmd.CommandType = CommandType.Text;
-			_dataAdatper.InsertCommand = cmd;
+			_dataAdapter.InsertCommand = cmd;
 			this.DBOpen();
 		}
 
 		protected void PrepareUpdate()
 		{
-			_dataAdatper.UpdateCommand = null;
+			_dataAdapter.UpdateCommand = null;
 			OleDbCommand cmd = new OleDbCommand();
 			cmd.Connection = _connection;
 			cmd.CommandType = CommandType.Text;
-			_dataAdatper.UpdateCommand = cmd;
+			_dataAdapter.UpdateCommand = cmd;
 			this.DBOpen();
 		}
 
 		protected void PrepareDelete()
 		{
-			_dataAdatper.DeleteCommand = null;
+			_dataAdapter.DeleteCommand = null;
 			OleDbCommand cmd = new OleDbCommand();
 			cmd.Connection = _connection;
 			cmd.CommandType = CommandType.Text;
-			_dataAdatper.DeleteCommand = cmd;
+			_dataAdapter.DeleteCommand = cmd;
 			this.DBOpen();
 		}
 		#endregion
@@ -287,10 +287,10 @@ namespace pos.ClientDataAccess.DABase
 						this._command.Dispose();
 						this._command = null;
 					}
-					if (this._dataAdatper != null) 
+					if (this._dataAdapter != null) 
 					{
-						this._dataAdatper.Dispose();
-						this._dataAdatper = null;
+						this._dataAdapter.Dispose();
+						this._dataAdapter = null;
 					}
 					// The transaction reference is dropped without rollback. Disposing the
 					// connection ends it.
@@ -317,7 +317,7 @@ namespace pos.ClientDataAccess.DABase
 				pos.ClientConfig.ClientLogManager.WriteError(ev);
 				return false;
 			 }
-			 this._dataAdatper.SelectCommand.Transaction = this._transaction;
+			 this._dataAdapter.SelectCommand.Transaction = this._transaction;
 			return success;
 		}
 
