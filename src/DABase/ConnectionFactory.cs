@@ -18,16 +18,16 @@ namespace pos.ClientDataAccess.DABase
 		/// shared between calls.
 		/// </summary>
 		public static IDbConnection myConnection
-		{	get{ return  (IDbConnection)new OleDbConnection();}}
+		{	get{ return new OleDbConnection();}}
 
 		public static IDbCommand myCommand
-		{get{return (IDbCommand)new OleDbCommand();}}
+		{get{return new OleDbCommand();}}
 
 		public static IDbDataAdapter myDataAdapter
-		{get{return (IDbDataAdapter)new OleDbDataAdapter();}}
+		{get{return new OleDbDataAdapter();}}
 
 		public static IDbDataParameter myDataParameter
-		{get{return (IDbDataParameter)new OleDbParameter();}}
+		{get{return new OleDbParameter();}}
 	
 		/// <summary>
 		/// 取得 IDbConnection 物件
@@ -98,7 +98,7 @@ namespace pos.ClientDataAccess.DABase
 		/// <param name="connection">connection 物件</param>
 		/// <returns></returns>
 		public static IDbTransaction GetMyTransaction(IDbConnection connection)
-		{ return (IDbTransaction)connection.BeginTransaction();}
+		{ return connection.BeginTransaction();}
 
 		#endregion
 	}

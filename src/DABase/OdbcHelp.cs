@@ -185,9 +185,7 @@ namespace pos.ClientDataAccess.DABase
 			{
 				// The reader is returned over the shared, still open connection. The caller must
 				// close it before the next static call reuses or closes that connection.
-				OdbcDataReader reader = cmd.ExecuteReader(CommandBehavior.SingleResult);
-				
-				return reader;
+				return cmd.ExecuteReader(CommandBehavior.SingleResult);
 			}
 			catch(Exception ev)
 			{
@@ -220,8 +218,7 @@ namespace pos.ClientDataAccess.DABase
 		
 			try
 			{
-				OdbcDataReader reader = cmd.ExecuteReader(CommandBehavior.SingleResult);
-				return reader;
+				return cmd.ExecuteReader(CommandBehavior.SingleResult);
 			}
 			catch(Exception ev)
 			{
@@ -251,8 +248,7 @@ namespace pos.ClientDataAccess.DABase
 			cmd.Transaction = _transaction;
 			try
 			{
-				object o = cmd.ExecuteScalar();
-				return o;
+				return cmd.ExecuteScalar();
 			}
 			catch(Exception ev)
 			{

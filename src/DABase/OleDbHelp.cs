@@ -116,7 +116,7 @@ namespace pos.ClientDataAccess.DABase
             // If the connection was closed, it is reopened without a connection string check. This
             // overload does not catch exceptions.
             if (_connection == null)
-                NewConstructor(); ;
+                NewConstructor();
 			//现判断是否已经存在连接
 			if(_connection.State==ConnectionState.Closed)
                 _connection.Open();
@@ -226,8 +226,7 @@ namespace pos.ClientDataAccess.DABase
 			try
 			{
 				//关闭datareader后会自动关闭连接对象
-				OleDbDataReader datareader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-				return datareader;
+				return cmd.ExecuteReader(CommandBehavior.CloseConnection);
 			}
 			catch(Exception ex)
 			{
@@ -260,8 +259,7 @@ namespace pos.ClientDataAccess.DABase
 			{
 				// The command is not attached to the shared connection here. It must already carry
 				// an open connection of its own.
-				OleDbDataReader datareader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-				return datareader;
+				return cmd.ExecuteReader(CommandBehavior.CloseConnection);
 			}
 			catch(Exception ex)
 			{
@@ -295,8 +293,7 @@ namespace pos.ClientDataAccess.DABase
 			{
 				// ExecuteScalar returns null when there are no rows. It returns DBNull.Value when
 				// the first column is NULL.
-				object result = cmd.ExecuteScalar();
-				return result;
+				return cmd.ExecuteScalar();
 			}
 			catch(Exception ex)
 			{

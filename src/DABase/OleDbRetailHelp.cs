@@ -100,7 +100,7 @@ namespace pos.ClientDataAccess.DABase
             // If the connection was closed, it is reopened. This overload does not catch
             // exceptions.
             if (_connection == null)
-                NewConstructor(); ;
+                NewConstructor();
 			//现判断是否已经存在连接
 			if(_connection.State==ConnectionState.Closed)
                 _connection.Open();
@@ -206,8 +206,7 @@ namespace pos.ClientDataAccess.DABase
 			try
 			{
 				//关闭datareader后会自动关闭连接对象
-				OleDbDataReader datareader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-				return datareader;
+				return cmd.ExecuteReader(CommandBehavior.CloseConnection);
 			}
 			catch(Exception ex)
 			{
@@ -238,8 +237,7 @@ namespace pos.ClientDataAccess.DABase
 			try
 			{
 				// The command's own connection is used, not the shared connection opened above.
-				OleDbDataReader datareader = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-				return datareader;
+				return cmd.ExecuteReader(CommandBehavior.CloseConnection);
 			}
 			catch(Exception ex)
 			{
@@ -272,8 +270,7 @@ namespace pos.ClientDataAccess.DABase
 			try
 			{
 				// A null result can mean either no rows or an error.
-				object result = cmd.ExecuteScalar();
-				return result;
+				return cmd.ExecuteScalar();
 			}
 			catch(Exception ex)
 			{

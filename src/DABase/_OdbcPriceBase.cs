@@ -59,14 +59,14 @@ namespace pos.ClientDataAccess.DABase
 			cmd.Parameters.Add(new OleDbParameter("@Style",OleDbType.VarWChar,20,"Style"));
 			cmd.Parameters.Add(new OleDbParameter("@Fprice",OleDbType.Double,20,"Fprice"));
 
-			OleDbCommand cmd2 = GetUpdateCommand();
-			cmd2.CommandType = CommandType.Text;
+			OleDbCommand updateCmd = GetUpdateCommand();
+			updateCmd.CommandType = CommandType.Text;
             // The update matches on Style alone, so a style's price is set for every store that
             // has that style.
-            cmd2.CommandText = "Update BStylefprice set Fprice = @Fprice where Style = @Style";
-			cmd2.Parameters.Clear();
-			cmd2.Parameters.Add(new OleDbParameter("@Fprice",OleDbType.Double,20,"Fprice"));
-			cmd2.Parameters.Add(new OleDbParameter("@Style",OleDbType.VarWChar,20,"Style"));
+            updateCmd.CommandText = "Update BStylefprice set Fprice = @Fprice where Style = @Style";
+			updateCmd.Parameters.Clear();
+			updateCmd.Parameters.Add(new OleDbParameter("@Fprice",OleDbType.Double,20,"Fprice"));
+			updateCmd.Parameters.Add(new OleDbParameter("@Style",OleDbType.VarWChar,20,"Style"));
 			try
 			{
 				DataAdapter.Update(dtdata,"tc_styleprice");
@@ -199,7 +199,7 @@ namespace pos.ClientDataAccess.DABase
 		public void Dispose()
 		{
 			Dispose(true);
-			GC.SuppressFinalize(true);
+			GC.SuppressFinalize(this);
 		}
 
 		/// <summary>

@@ -139,7 +139,7 @@ namespace pos.ClientDataAccess.DABase
 			cmd.Parameters.Clear();
 			// A null colValue is sent as an empty string. For example, Exist("T","C",null) counts
 			// rows where C equals ''.
-			cmd.Parameters.Add(new OleDbParameter("@colValue", (object)colValue ?? string.Empty));
+			cmd.Parameters.Add(new OleDbParameter("@colValue", colValue ?? string.Empty));
 			try
 			{
 				if(cmd.Connection.State != ConnectionState.Open)
@@ -245,8 +245,7 @@ namespace pos.ClientDataAccess.DABase
 		public void Dispose()
 		{
 			Dispose(true);
-			// Passes true rather than this to SuppressFinalize. The class declares no finalizer.
-			GC.SuppressFinalize(true);
+			GC.SuppressFinalize(this);
 		}
 		protected virtual void Dispose(bool disposing)
 		{
