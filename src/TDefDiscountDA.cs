@@ -18,8 +18,8 @@ namespace pos.ClientDataAccess
         }
         public bool Adddiscount()
         {
-            string commanText = "CREATE TABLE TDefDiscount(flowno AUTOINCREMENT,id int,viptype string,normaldis  memo,twicedis memo)";
-            int num = OleDbHelp.ExecuteNonQuery(CommandType.Text, commanText);
+            string commandText = "CREATE TABLE TDefDiscount(flowno AUTOINCREMENT,id int,viptype string,normaldis  memo,twicedis memo)";
+            int num = OleDbHelp.ExecuteNonQuery(CommandType.Text, commandText);
             return num >= 0;
         }
         public TDefDiscountData GetDiscount()

@@ -60,8 +60,7 @@ namespace pos.ClientDataAccess
 
         public tc_customerData GetDataAll()
         {
-                tc_customerData dataAll = (tc_customerData)FillDataSet(new tc_customerData(), mGetAll, "tc_customer");
-            return dataAll ;
+            return (tc_customerData)FillDataSet(new tc_customerData(), mGetAll, "tc_customer");
         }
 
         public tc_customerData GetDataByCardNo(String cardNo)
@@ -161,15 +160,15 @@ namespace pos.ClientDataAccess
         /// </summary>
         public bool CheckVipCondition(String cmdText)
         {
-            OleDbDataReader DataReader = OleDbHelp.ExecuteReader(cmdText);
+            OleDbDataReader reader = OleDbHelp.ExecuteReader(cmdText);
             bool isExist = false;
-            if (DataReader == null)
+            if (reader == null)
                 return false;
-            if (DataReader.HasRows)
+            if (reader.HasRows)
                 isExist = true;
             // The reader is closed before returning so that it does not stay open on the
             // connection.
-            DataReader.Close();
+            reader.Close();
             return isExist;
         }
    
@@ -184,13 +183,13 @@ namespace pos.ClientDataAccess
             cmdText += "select a.* from tc_customer a,tc_store b,tc_store c ";
             cmdText += " where a.store = b.store and b.storebuyer = c.storebuyer ";
             cmdText += " and a.card_no = '" + EscapeSql(cardno) + "' and c.store = '" + EscapeSql(storeid) + "'";
-            OleDbDataReader DataReader = OleDbHelp.ExecuteReader(cmdText);
+            OleDbDataReader reader = OleDbHelp.ExecuteReader(cmdText);
             bool isExist = false;
-            if (DataReader == null)
+            if (reader == null)
                 return false;
-            if (DataReader.HasRows)
+            if (reader.HasRows)
                 isExist = true;
-            DataReader.Close();
+            reader.Close();
             return isExist;
         }
 

@@ -44,10 +44,7 @@ namespace pos.ClientDataAccess
 
         public tc_paywayData GetDataAll()
         {
-
-             tc_paywayData dataAll = (tc_paywayData)FillDataSet(new tc_paywayData(), mGetAll, "tc_payway");
-
-            return dataAll;
+            return (tc_paywayData)FillDataSet(new tc_paywayData(), mGetAll, "tc_payway");
         }
         
         public tc_paywayData GetDataFull()

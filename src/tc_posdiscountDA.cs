@@ -49,10 +49,7 @@ namespace pos.ClientDataAccess
 
         public tc_posdiscountData GetDataAll()
         {
-           
-                tc_posdiscountData dataAll = (tc_posdiscountData)FillDataSet(new tc_posdiscountData(), mGetAll, "tc_posdiscount");
-            
-            return dataAll ;
+            return (tc_posdiscountData)FillDataSet(new tc_posdiscountData(), mGetAll, "tc_posdiscount");
         }
 
         public tc_posdiscountData GetDataByStore(String store)

@@ -44,8 +44,7 @@ namespace pos.ClientDataAccess
         /// <returns></returns>
         public tc_skuData GetDataAll()
         {
-            DataSet ds = FillDataSet(new tc_skuData(), mGetAll, tc_skuData.TableName);
-            return (tc_skuData)ds;
+            return (tc_skuData)FillDataSet(new tc_skuData(), mGetAll, tc_skuData.TableName);
         }
 
         /// <summary>
@@ -58,8 +57,7 @@ namespace pos.ClientDataAccess
             // stored SKUs are upper case. Inner joins drop any SKU whose colour, size or style has
             // no matching definition row, giving an empty result instead of a partial row.
             string cmdText = "select a.*,b.ClrName,c.SizeName,d.style_name,d.unit,d.attrib1  from tc_sku a,TDefClr b,TDefSize c,tc_style d  where a.sku='" + SqlText(sku.ToUpper()) + "' and a.clr = b.Clr and a.[size] = c.[Size] and a.style = d.style";
-            DataSet ds = FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
-            return (tc_skuData)ds;
+            return (tc_skuData)FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
         }
         /// <summary>
         /// 根据SKUOut号获取业务数据（Data）
@@ -70,8 +68,7 @@ namespace pos.ClientDataAccess
             // Only tc_sku is read here, with no joins, so a SKU whose colour or size is undefined
             // is still returned, but without ClrName or SizeName columns.
             string cmdText = "select * from tc_sku where skuout='" + SqlText(skuOut.ToUpper()) + "'";
-            DataSet ds = FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
-            return (tc_skuData)ds;
+            return (tc_skuData)FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
         }
         /// <summary>
         /// 获取SKU所在的所有信息
@@ -84,8 +81,7 @@ namespace pos.ClientDataAccess
             // added; a missing style, colour or size row hides the SKU.
             string cmdText = "select a.*,b.style_name,b.attrib20,b.price,c.ClrName,d.SizeName,b.attrib3 from tc_sku  a ,tc_style b,TDefClr c,TDefSize d  "
                 + "where a.sku='" + SqlText(sku.ToUpper()) + "' and a.style = b.style and a.clr = c.clr and a.[size] = d.[Size] ";
-            DataSet ds = FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
-            return (tc_skuData)ds;
+            return (tc_skuData)FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
         }
         /// <summary>
         /// 退货获取SKU所在的所有信息2015-07-23
@@ -98,8 +94,7 @@ namespace pos.ClientDataAccess
             // when the joins change.
             string cmdText = "select a.*,b.style_name,b.attrib20,b.price,c.ClrName,d.SizeName,b.attrib3,b.iscanrtn   from tc_sku  a ,tc_style b,TDefClr c,TDefSize d  "
                 + "where a.sku='" + SqlText(sku.ToUpper()) + "' and a.style = b.style and a.clr = c.clr and a.[size] = d.[Size] ";
-            DataSet ds = FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
-            return (tc_skuData)ds;
+            return (tc_skuData)FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
         }
 
         /// <summary>
@@ -183,8 +178,7 @@ namespace pos.ClientDataAccess
             string cmdText = "SELECT a.*,b.style_name,b.attrib20,b.price, c.fprice,c.fob,d.ClrName,e.SizeName "
                             + " FROM tc_sku AS a, tc_style AS b, tc_styleprice AS c,TDefClr as d,TDefSize as e "
                             + " WHERE a.style=b.style And a.style=c.style And a.clr = d.clr and a.[size] = e.[size] and a.sku='" + SqlText(sku) + "'";
-            DataSet ds = FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
-            return (tc_skuData)ds;
+            return (tc_skuData)FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
         }
         /// <summary>
         /// 得到全部的颜色名称和尺寸名称
@@ -195,8 +189,7 @@ namespace pos.ClientDataAccess
             string cmdText = "SELECT a.*, b.ClrName,c.SizeName "
                             + " FROM tc_sku  a, TDefClr  b,TDefSize c  "
                             + " WHERE a.clr = b.Clr and  a.[size] = c.[Size] ";
-            DataSet ds = FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
-            return (tc_skuData)ds;
+            return (tc_skuData)FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
         }
 
         /// <summary>
@@ -207,16 +200,12 @@ namespace pos.ClientDataAccess
         {
             // The caller's SQL runs verbatim with no escaping. Its columns are loaded into the
             // tc_skuData table.
-            string cmdText = sql;
-            DataSet ds = FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
-            return (tc_skuData)ds;
+            return (tc_skuData)FillDataSet(new tc_skuData(), sql, tc_skuData.TableName);
         }
 
         public tc_skuData GetDataForStockReport(string selection)
         {
-            string cmdText = selection;
-            DataSet ds = FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
-            return (tc_skuData)ds;
+            return (tc_skuData)FillDataSet(new tc_skuData(), selection, tc_skuData.TableName);
         }
 		#endregion
 
@@ -235,10 +224,10 @@ namespace pos.ClientDataAccess
             if (abolished.Length == 0) abolished = "0";
             string sql = "insert into tc_sku(sku,style,clr,[size],pname,fcode,abolished) "
                 + "values('" + SqlText(sku) + "','" + SqlText(style) + "','" + SqlText(clr) + "','" + SqlText(size) + "','" + SqlText(pname) + "','" + SqlText(fcode) + "','" + SqlText(abolished) + "')";
-            int resualt = OleDbHelp.ExecuteNonQuery(CommandType.Text, sql);
+            int result = OleDbHelp.ExecuteNonQuery(CommandType.Text, sql);
             // ExecuteNonQuery returns the affected row count, and 0 passes the ">= 0" test. A true
             // result therefore does not prove a row was inserted.
-            return resualt >= 0;
+            return result >= 0;
         }
 
         public bool UpdateRow(DataRow row)
@@ -251,9 +240,9 @@ namespace pos.ClientDataAccess
         {
             string sku = row["sku"].ToString();
             string sql = "delete from tc_sku where sku='" + SqlText(sku) + "' ";
-            int resualt =  OleDbHelp.ExecuteNonQuery(CommandType.Text, sql);
+            int result =  OleDbHelp.ExecuteNonQuery(CommandType.Text, sql);
             // Deleting a SKU that does not exist affects 0 rows and still returns true.
-            return resualt >= 0;
+            return result >= 0;
         }
 
         public bool CheckExist(DataRow row)
@@ -341,8 +330,8 @@ namespace pos.ClientDataAccess
             string sql = "delete from tc_sku";
             // This removes every tc_sku row and returns true even when the table was already
             // empty.
-            int resualt = OleDbHelp.ExecuteNonQuery(CommandType.Text, sql);
-            return resualt >= 0;
+            int result = OleDbHelp.ExecuteNonQuery(CommandType.Text, sql);
+            return result >= 0;
         }
 
         /// <summary>
@@ -414,8 +403,7 @@ namespace pos.ClientDataAccess
             // that actually exist.
             string cmdText = "select b.[size] "
                             + "from tc_style a, TDEFSIZEREL b where a.sizeg_id = b.sizeGid and style = '" + SqlText(instyle) + "' order by Matrixcol ";
-            DataSet ds = FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
-            return (tc_skuData)ds;
+            return (tc_skuData)FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
         }
 
         /// <summary>
@@ -426,8 +414,7 @@ namespace pos.ClientDataAccess
         public tc_skuData GetSkuClrByStyle(string instyle)
         {
             string cmdText = "select distinct clr from tc_sku   where style ='" + SqlText(instyle) + "' order by clr ";
-            DataSet ds = FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
-            return (tc_skuData)ds;
+            return (tc_skuData)FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
         }
 
         /// <summary>
@@ -441,8 +428,7 @@ namespace pos.ClientDataAccess
                             + "from tc_sku a,TDefClr b,TDefSize c ,tc_style d, tdefsizerel e "
                             + "where d.style = a.style and a.clr = b.Clr and a.[size] = c.[Size] and a.style= '" + SqlText(style) + "' "
                             + "  and d.sizeg_id = e.sizeGid and a.[size] = e.[size] order by e.matrixCol";
-            DataSet ds = FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
-            return (tc_skuData)ds;
+            return (tc_skuData)FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
         }
 
         /// <summary>
@@ -452,8 +438,7 @@ namespace pos.ClientDataAccess
         public tc_skuData GetClrAll()
         {
             string cmdText = "select Clr,ClrName from TDefClr order by Clr  ";
-            DataSet ds = FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
-            return (tc_skuData)ds;
+            return (tc_skuData)FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
         }
 
         /// <summary>
@@ -463,8 +448,7 @@ namespace pos.ClientDataAccess
         public tc_skuData GetSizeAll()
         {
             string cmdText = "select [Size],SizeName from TDefSize order by [Size]  ";
-            DataSet ds = FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
-            return (tc_skuData)ds;
+            return (tc_skuData)FillDataSet(new tc_skuData(), cmdText, tc_skuData.TableName);
         }
         /// <summary>
         /// 获取TDefAttrib表中所有Intercept<>0的数据并返回数据集
@@ -472,8 +456,6 @@ namespace pos.ClientDataAccess
         /// <returns></returns>
         public DataSet GetDefAttrib1()
         {
-            // This SortedList is never used; only the DataSet is returned.
-            SortedList mySortedList = new SortedList(new IComparerASC());
             string sql = "select AttribCode,Intercept from TDefAttrib where Intercept<>0 order by AttribCode";
             DataSet ds = new DataSet();
             return this.FillDataSet(ds, sql, "TDefAttrib");

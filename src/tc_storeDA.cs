@@ -46,8 +46,7 @@ namespace pos.ClientDataAccess
         /// <returns></returns>
         public tc_storeData GetDataAll()
         {
-            DataSet ds = FillDataSet(new tc_storeData(), mGetAll, tc_storeData.TableName);
-            return (tc_storeData)ds;
+            return (tc_storeData)FillDataSet(new tc_storeData(), mGetAll, tc_storeData.TableName);
         }
         /// <summary>
         /// 根据STOREID获取业务数据（TDefStore）
@@ -57,8 +56,7 @@ namespace pos.ClientDataAccess
         {
             // The store id is compared as given, with no upper-casing.
             string cmdText = "select * from tc_store where store ='" + SqlText(storeId) + "' ";
-            DataSet ds = FillDataSet(new tc_storeData(), cmdText, tc_storeData.TableName);
-            return (tc_storeData)ds;
+            return (tc_storeData)FillDataSet(new tc_storeData(), cmdText, tc_storeData.TableName);
         }
         /// <summary>
         /// 根据STOREID获取业务数据（TDefStore）
@@ -69,17 +67,16 @@ namespace pos.ClientDataAccess
             string sql = "select ShortStore from tc_store where store ='" + SqlText(storeId) + "' ";
             // ExecuteScalar returns null when no row matches. A DBNull value gives an empty string
             // through ToString.
-            object resultOBj = OleDbHelp.ExecuteScalar(sql);
+            object resultObj = OleDbHelp.ExecuteScalar(sql);
             string resultString = string.Empty;
-            if (resultOBj != null)  resultString = resultOBj.ToString();
+            if (resultObj != null)  resultString = resultObj.ToString();
             return resultString;
         }
 
         public tc_storeData GetDataByStoreName(string storeName)
         {
             string cmdText = "select * from tc_store where st_name ='" + SqlText(storeName) + "' ";
-            DataSet ds = FillDataSet(new tc_storeData(), cmdText, tc_storeData.TableName);
-            return (tc_storeData)ds;
+            return (tc_storeData)FillDataSet(new tc_storeData(), cmdText, tc_storeData.TableName);
         }
 		#endregion
 
@@ -144,9 +141,9 @@ namespace pos.ClientDataAccess
         {
             string store = row["store"].ToString();
             string sql = "delete from tc_store where store='" + SqlText(store) + "' ";
-            int resualt = OleDbHelp.ExecuteNonQuery(CommandType.Text, sql);
+            int result = OleDbHelp.ExecuteNonQuery(CommandType.Text, sql);
             // The method returns true even when no store matched, because 0 rows passes the test.
-            return resualt >= 0;
+            return result >= 0;
         }
 
         /// <summary>
@@ -156,8 +153,8 @@ namespace pos.ClientDataAccess
         public bool DeleteAll()
         {
             string sql = "delete from tc_store";
-            int resualt = OleDbHelp.ExecuteNonQuery(CommandType.Text, sql);
-            return resualt >= 0;
+            int result = OleDbHelp.ExecuteNonQuery(CommandType.Text, sql);
+            return result >= 0;
         }
 
         /// <summary>

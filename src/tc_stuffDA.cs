@@ -60,8 +60,7 @@ namespace pos.ClientDataAccess
         /// </summary>
         public tc_stuffData GetDataByStore()
         {
-            string condition = mGetAll;
-            return (tc_stuffData)FillDataSet(new tc_stuffData(), condition, "tc_stuff");
+            return (tc_stuffData)FillDataSet(new tc_stuffData(), mGetAll, "tc_stuff");
         }
 
         public tc_stuffData GetStuffByStore(string Store)
@@ -113,10 +112,10 @@ namespace pos.ClientDataAccess
 
             // Every value goes in as a quoted text literal, so numeric columns such as posdis rely
             // on the database converting the text; an empty posdis becomes ''.
-            string insertConn = "insert into tc_stuff(emp_id,emp_name,emp_ename,id_no,sex,duty,address,phone,post,remark,abolished,posdis,store) values('" + emp_id + "','" + emp_name + "','" + emp_ename + "','" + id_no + "','" + sex + "','" + duty + "','" + address + "','" + phone + "','" + post + "','" + remark + "','" + abolished + "','" + posdis + "','" + store + "')";
+            string strSQL = "insert into tc_stuff(emp_id,emp_name,emp_ename,id_no,sex,duty,address,phone,post,remark,abolished,posdis,store) values('" + emp_id + "','" + emp_name + "','" + emp_ename + "','" + id_no + "','" + sex + "','" + duty + "','" + address + "','" + phone + "','" + post + "','" + remark + "','" + abolished + "','" + posdis + "','" + store + "')";
 
             // True only when at least one row was inserted.
-            return (OleDbHelp.ExecuteNonQuery(System.Data.CommandType.Text, insertConn) > 0);
+            return (OleDbHelp.ExecuteNonQuery(System.Data.CommandType.Text, strSQL) > 0);
         }
         /// <summary>
         /// 更新单行

@@ -117,9 +117,9 @@ namespace pos.ClientDataAccess
 
             // The column list and the values list must stay in the same order; all 28 values are
             // written as quoted text.
-            string insertconn = "insert into tc_style(style,style_name,price,unit,remark,attrib1,attrib2,attrib3,attrib4,attrib5,attrib6,attrib7,attrib8,attrib9,attrib10,attrib11,attrib12,attrib13,attrib14,attrib15,attrib16,attrib17,attrib18,attrib19,attrib20,clrg_id,sizeg_id,abolished) values('" + style + "','" + style_name + "','" + price + "','" + unit + "','" + remark + "','" + attrib1 + "','" + attrib2 + "','" + attrib3 + "','" + attrib4 + "','" + attrib5 + "','" + attrib6 + "','" + attrib7 + "','" + attrib8 + "','" + attrib9 + "','" + attrib10 + "','" + attrib11 + "','" + attrib12 + "','" + attrib13 + "','" + attrib14 + "','" + attrib15 + "','" + attrib16 + "','" + attrib17 + "','" + attrib18 + "','" + attrib19 + "','" + attrib20 + "','" + clrg_id + "','" + sizeg_id + "','" + abolished + "')";
+            string strSQL = "insert into tc_style(style,style_name,price,unit,remark,attrib1,attrib2,attrib3,attrib4,attrib5,attrib6,attrib7,attrib8,attrib9,attrib10,attrib11,attrib12,attrib13,attrib14,attrib15,attrib16,attrib17,attrib18,attrib19,attrib20,clrg_id,sizeg_id,abolished) values('" + style + "','" + style_name + "','" + price + "','" + unit + "','" + remark + "','" + attrib1 + "','" + attrib2 + "','" + attrib3 + "','" + attrib4 + "','" + attrib5 + "','" + attrib6 + "','" + attrib7 + "','" + attrib8 + "','" + attrib9 + "','" + attrib10 + "','" + attrib11 + "','" + attrib12 + "','" + attrib13 + "','" + attrib14 + "','" + attrib15 + "','" + attrib16 + "','" + attrib17 + "','" + attrib18 + "','" + attrib19 + "','" + attrib20 + "','" + clrg_id + "','" + sizeg_id + "','" + abolished + "')";
             // True only when a row was inserted.
-            return (OleDbHelp.ExecuteNonQuery(System.Data.CommandType.Text, insertconn) > 0);
+            return (OleDbHelp.ExecuteNonQuery(System.Data.CommandType.Text, strSQL) > 0);
         }
         /// <summary>
         /// 更新单行

@@ -99,9 +99,9 @@ namespace pos.ClientDataAccess
             string abolished = EscapeSql(row["abolished"].ToString());
             if (abolished.Length == 0) abolished = "0";
 
-            string insertconn = "insert into tc_styleprice(store,style,fprice,convip,pot,fob,abolished) values('" + store + "','" + style + "','" + fprice + "','" + convip + "','" + pot + "','" + fob + "','" + abolished + "')";
+            string strSQL = "insert into tc_styleprice(store,style,fprice,convip,pot,fob,abolished) values('" + store + "','" + style + "','" + fprice + "','" + convip + "','" + pot + "','" + fob + "','" + abolished + "')";
             // True only when a row was inserted.
-            return (OleDbHelp.ExecuteNonQuery(System.Data.CommandType.Text, insertconn) > 0);
+            return (OleDbHelp.ExecuteNonQuery(System.Data.CommandType.Text, strSQL) > 0);
         }
         /// <summary>
         /// 更新单行

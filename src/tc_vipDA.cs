@@ -44,8 +44,8 @@ namespace pos.ClientDataAccess
         {
             // The int is concatenated straight into the SQL, so disc_type is compared as a number,
             // not as a quoted string.
-            string mGetNew = "select * from tc_vip where disc_type=" + type + " ";
-            return (tc_vipData)FillDataSet(new tc_vipData(), mGetNew, "tc_vip");
+            string strSql = "select * from tc_vip where disc_type=" + type + " ";
+            return (tc_vipData)FillDataSet(new tc_vipData(), strSql, "tc_vip");
         }
 		/// <summary>
 		/// 根据会员类型删除数据行

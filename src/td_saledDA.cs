@@ -70,7 +70,7 @@ namespace pos.ClientDataAccess
             commandText += time;
 
             OleDbDataReader dr_return = OleDbRetailHelp.ExecuteReader(commandText);
-            string x = string.Empty;
+            string result = string.Empty;
             try
             {
                 if (dr_return == null)
@@ -81,7 +81,7 @@ namespace pos.ClientDataAccess
                 {
                     if (dr_return.Read())
                     {
-                        x = dr_return[0].ToString();
+                        result = dr_return[0].ToString();
                     }
                 }
             }
@@ -92,7 +92,7 @@ namespace pos.ClientDataAccess
                     dr_return.Close();
                 }
             }
-            return x;
+            return result;
 
         }
         public td_saledData GetRecBill()
@@ -182,7 +182,7 @@ namespace pos.ClientDataAccess
         {
             string commandText = @"select ref_no from td_saled where remark ='" + EscapeText(remark) + "(由" + EscapeText(refno) + "冲红生成)'";
             OleDbDataReader dr_return = OleDbRetailHelp.ExecuteReader(commandText);
-            bool x = false;
+            bool result = false;
             try
             {
                 if (dr_return == null)
@@ -191,7 +191,7 @@ namespace pos.ClientDataAccess
                 }
                 if (dr_return.HasRows)
                 {
-                    x = true;
+                    result = true;
                 }
             }
             finally
@@ -201,7 +201,7 @@ namespace pos.ClientDataAccess
                     dr_return.Close();
                 }
             }
-            return x;
+            return result;
         }
         public td_saledData GetHangUpData(DateTime dt)
         {
@@ -312,8 +312,8 @@ namespace pos.ClientDataAccess
             object t_amount = row["t_amount"];
             object payamount = row["payamount"];
             object ticketamount = row["ticketamount"];
-            object tickeftamount = row["ticketfamount"];
-            string commandText = "update td_saled set t_qty='" + t_qty.ToString() + "',t_amount='" + t_amount.ToString() + "',payamount='" + payamount.ToString() + "',ticketamount='" + ticketamount.ToString() + "',ticketfamount='" + tickeftamount.ToString() + "' where ref_no='" + EscapeText(ref_no.ToString()) + "' ";
+            object ticketfamount = row["ticketfamount"];
+            string commandText = "update td_saled set t_qty='" + t_qty.ToString() + "',t_amount='" + t_amount.ToString() + "',payamount='" + payamount.ToString() + "',ticketamount='" + ticketamount.ToString() + "',ticketfamount='" + ticketfamount.ToString() + "' where ref_no='" + EscapeText(ref_no.ToString()) + "' ";
 
             return (OleDbRetailHelp.ExecuteNonQuery(CommandType.Text, commandText) > 0);
         }
@@ -366,7 +366,7 @@ namespace pos.ClientDataAccess
             }
             string commandText = @"select ref_no from td_saled WHERE ref_no between '" + EscapeText(sprefix) + sZero + @"' and '" + EscapeText(sprefix) + sEnd + "' ";
             OleDbDataReader dr_return = OleDbRetailHelp.ExecuteReader(commandText);
-            bool x = false;
+            bool result = false;
             try
             {
                 if (dr_return == null)
@@ -385,14 +385,13 @@ namespace pos.ClientDataAccess
                     dr_return.Close();
                 }
             }
-            return x;
+            return result;
         }
         //从PARM表中获取小票最大号
         public string GetMaxRefNoFromParms()
         {
             sys_parmretailDA pda = new sys_parmretailDA();
-            sys_parmData pdata = new sys_parmData();
-            pdata = pda.GetParmDataFromPid("2000");
+            sys_parmData pdata = pda.GetParmDataFromPid("2000");
             if (pdata == null || pdata.Tables["sys_parm"] == null)
             {
                 return "0";
@@ -419,7 +418,7 @@ namespace pos.ClientDataAccess
             }
             string commandText = "select max(ref_no) as max_ref_no from td_saled WHERE ref_no between '" + EscapeText(sprefix) + sZero + @"' and '" + EscapeText(sprefix) + sEnd + "' ";
             OleDbDataReader dr_return = OleDbRetailHelp.ExecuteReader(commandText);
-            string x = string.Empty;
+            string result = string.Empty;
             try
             {
                 if (dr_return == null)
@@ -430,7 +429,7 @@ namespace pos.ClientDataAccess
                 {
                     if (dr_return.Read())
                     {
-                        x = dr_return[0].ToString();
+                        result = dr_return[0].ToString();
                     }
                 }
             }
@@ -441,7 +440,7 @@ namespace pos.ClientDataAccess
                     dr_return.Close();
                 }
             }
-            return x;
+            return result;
         }
         public bool UpdateTransState(int trans, string refno)
         {
@@ -452,9 +451,9 @@ namespace pos.ClientDataAccess
 
         protected override OleDbParameter[] GetParms()
         {
-            OleDbParameter[] oleDbParameter = new OleDbParameter[] { new OleDbParameter("@ref_no", OleDbType.VarChar, 0x14, "ref_no"), new OleDbParameter("@op_date", OleDbType.DBDate, 0x40, "op_date"), new OleDbParameter("@store", OleDbType.VarChar, 0x14, "store"), new OleDbParameter("@vipno", OleDbType.VarChar, 0x14, "vipno"), new OleDbParameter("@disc_type", OleDbType.BigInt, 0x40, "disc_type"), new OleDbParameter("@t_qty", OleDbType.BigInt, 0x40, "t_qty"), new OleDbParameter("@t_amount", OleDbType.Decimal, 0x40, "t_amount"), new OleDbParameter("@opr", OleDbType.VarChar, 0x10, "opr"), new OleDbParameter("@checker", OleDbType.VarChar, 0x10, "checker"), new OleDbParameter("@check_date", OleDbType.DBDate, 0x10, "check_date"), new OleDbParameter("@charger", OleDbType.VarChar, 20, "charger"), new OleDbParameter("@post_date", OleDbType.DBDate, 20, "post_date"), new OleDbParameter("@state", OleDbType.BigInt, 0x40, "state"), new OleDbParameter("@remark", OleDbType.VarChar, 20, "remark"), new OleDbParameter("@flag", OleDbType.BigInt, 0x40, "flag"), new OleDbParameter("@ref_box", OleDbType.VarChar, 20, "ref_box"), new OleDbParameter("@transstate", OleDbType.BigInt, 20, "transstate"), new OleDbParameter("@t_preqty", OleDbType.BigInt, 20, "t_preqty"), new OleDbParameter("@payway", OleDbType.VarChar, 20, "payway"), new OleDbParameter("@payamount", OleDbType.Decimal, 0x40, "payamount"), new OleDbParameter("@ticketamount", OleDbType.Decimal, 0x10, "ticketamount"), new OleDbParameter("@tickeftamount", OleDbType.Decimal, 0x10, "tickeftamount"), new OleDbParameter("@DisModified", OleDbType.BigInt, 0x40, "DisModified") };
+            OleDbParameter[] parms = new OleDbParameter[] { new OleDbParameter("@ref_no", OleDbType.VarChar, 20, "ref_no"), new OleDbParameter("@op_date", OleDbType.DBDate, 64, "op_date"), new OleDbParameter("@store", OleDbType.VarChar, 20, "store"), new OleDbParameter("@vipno", OleDbType.VarChar, 20, "vipno"), new OleDbParameter("@disc_type", OleDbType.BigInt, 64, "disc_type"), new OleDbParameter("@t_qty", OleDbType.BigInt, 64, "t_qty"), new OleDbParameter("@t_amount", OleDbType.Decimal, 64, "t_amount"), new OleDbParameter("@opr", OleDbType.VarChar, 16, "opr"), new OleDbParameter("@checker", OleDbType.VarChar, 16, "checker"), new OleDbParameter("@check_date", OleDbType.DBDate, 16, "check_date"), new OleDbParameter("@charger", OleDbType.VarChar, 20, "charger"), new OleDbParameter("@post_date", OleDbType.DBDate, 20, "post_date"), new OleDbParameter("@state", OleDbType.BigInt, 64, "state"), new OleDbParameter("@remark", OleDbType.VarChar, 20, "remark"), new OleDbParameter("@flag", OleDbType.BigInt, 64, "flag"), new OleDbParameter("@ref_box", OleDbType.VarChar, 20, "ref_box"), new OleDbParameter("@transstate", OleDbType.BigInt, 20, "transstate"), new OleDbParameter("@t_preqty", OleDbType.BigInt, 20, "t_preqty"), new OleDbParameter("@payway", OleDbType.VarChar, 20, "payway"), new OleDbParameter("@payamount", OleDbType.Decimal, 64, "payamount"), new OleDbParameter("@ticketamount", OleDbType.Decimal, 16, "ticketamount"), new OleDbParameter("@tickeftamount", OleDbType.Decimal, 16, "tickeftamount"), new OleDbParameter("@DisModified", OleDbType.BigInt, 64, "DisModified") };
 
-            return oleDbParameter;
+            return parms;
         }
     }
 }

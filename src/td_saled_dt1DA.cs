@@ -247,8 +247,8 @@ namespace pos.ClientDataAccess
             // allows with the bracketed path;pwd syntax. Only sales with state 1 inside the
             // inclusive post_date range for one store are summed; payrate is the same sum as
             // paynum.
-            string mGetPayWay = "SELECT a.payway,c.describ,sum(a.paynum) as paynum,sum(a.paynum) as payrate from td_saled_dt1 a,td_saled b,[" + XmlPosConfig.MainExePath + @"\SpiderKing60POS.mdb;pwd=DB_PASSWORD].tc_payway c WHERE a.ref_no = b.ref_no and b.state = 1 and a.payway = c.payway and b.post_date >= #" + ToAccessDate(datebegin) + "# and  b.post_date <= #" + ToAccessDate(dateend) + "# " + "and b.store = '" + EscapeSql(storeid) + "' GROUP BY a.payway,c.describ";
-            return (td_saled_dt1Data)FillDataSet(new td_saled_dt1Data(), mGetPayWay, "td_saled_dt1");
+            string strSql = "SELECT a.payway,c.describ,sum(a.paynum) as paynum,sum(a.paynum) as payrate from td_saled_dt1 a,td_saled b,[" + XmlPosConfig.MainExePath + @"\SpiderKing60POS.mdb;pwd=DB_PASSWORD].tc_payway c WHERE a.ref_no = b.ref_no and b.state = 1 and a.payway = c.payway and b.post_date >= #" + ToAccessDate(datebegin) + "# and  b.post_date <= #" + ToAccessDate(dateend) + "# " + "and b.store = '" + EscapeSql(storeid) + "' GROUP BY a.payway,c.describ";
+            return (td_saled_dt1Data)FillDataSet(new td_saled_dt1Data(), strSql, "td_saled_dt1");
         }
 
 		/// <summary>

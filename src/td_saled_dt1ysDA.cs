@@ -211,8 +211,8 @@ namespace pos.ClientDataAccess
         {
             // Same report as td_saled_dt1DA but summed over td_saled_dt1ys, joined to the same
             // td_saled headers and the external tc_payway table.
-            string mGetPayWay = "SELECT a.payway,c.describ,sum(a.paynum) as paynum,sum(a.paynum) as payrate from td_saled_dt1ys a,td_saled b,[" + XmlPosConfig.MainExePath + @"\SpiderKing60POS.mdb;pwd=DB_PASSWORD].tc_payway c WHERE a.ref_no = b.ref_no and b.state = 1 and a.payway = c.payway and b.post_date >= #" + ToAccessDate(datebegin) + "# and  b.post_date <= #" + ToAccessDate(dateend) + "# " + "and b.store = '" + EscapeSql(storeid) + "' GROUP BY a.payway,c.describ";
-            return (td_saled_dt1ysData)FillDataSet(new td_saled_dt1ysData(), mGetPayWay, "td_saled_dt1ys");
+            string strSql = "SELECT a.payway,c.describ,sum(a.paynum) as paynum,sum(a.paynum) as payrate from td_saled_dt1ys a,td_saled b,[" + XmlPosConfig.MainExePath + @"\SpiderKing60POS.mdb;pwd=DB_PASSWORD].tc_payway c WHERE a.ref_no = b.ref_no and b.state = 1 and a.payway = c.payway and b.post_date >= #" + ToAccessDate(datebegin) + "# and  b.post_date <= #" + ToAccessDate(dateend) + "# " + "and b.store = '" + EscapeSql(storeid) + "' GROUP BY a.payway,c.describ";
+            return (td_saled_dt1ysData)FillDataSet(new td_saled_dt1ysData(), strSql, "td_saled_dt1ys");
         }
 
 		/// <summary>

@@ -104,7 +104,7 @@ namespace pos.ClientDataAccess
 			string ifdiscount = row["ifdiscount"].ToString();
 			string tprice =row["tprice"].ToString();
 			string pre_qty =row["pre_qty"].ToString();
-			string EquClrRef = row["MyStatusText"].ToString();
+			string myStatusText = row["MyStatusText"].ToString();
 			string ishand = row["Ishand"].ToString();
 
 			if (spflag == "") spflag = "0";
@@ -123,7 +123,7 @@ namespace pos.ClientDataAccess
 				+ @"values('" + SqlText(ref_no) + @"','" + SqlText(line) + @"','" + SqlText(sku) + @"','" + SqlText(style) + @"','" + SqlText(clr) + @"','" + SqlText(size) + @"','"
 				+ SqlText(qty) + @"','" + SqlText(price) + @"','" + SqlText(discount) + @"','" + SqlText(fprice) + @"','" + SqlText(amount) + @"','" + SqlText(spflag) + @"','" + SqlText(tflag) + @"','"
 				+ SqlText(sales) + @"','" + iflock + "','" + ifvipdeal + "','" + ifspecial + "','" + ifdiscount + @"','"
-				+ tprice + "','" + pre_qty + "','" + SqlText(EquClrRef) + "','" + SqlText(ishand) + "')";
+				+ tprice + "','" + pre_qty + "','" + SqlText(myStatusText) + "','" + SqlText(ishand) + "')";
 
 			return OleDbRetailHelp.ExecuteNonQuery(CommandType.Text, sql, hasTrans) > 0;
 		}
