@@ -316,8 +316,7 @@ namespace pos.ClientDataAccess.DABase
 		}
 
 		/// <summary>
-		/// Creates the shared select command on first use. Like GetTSelectCommand, it attaches the
-		/// current transaction.
+		/// Creates the shared select command on first use and attaches the current transaction.
 		/// </summary>
 		protected OleDbCommand GetSelectCommand()
 		{
@@ -332,14 +331,7 @@ namespace pos.ClientDataAccess.DABase
 		}
 		protected OleDbCommand GetTSelectCommand()
 		{
-			if(DataAdapter.SelectCommand == null)
-			{
-				DataAdapter.SelectCommand = new OleDbCommand();
-				DataAdapter.SelectCommand.Connection = DataConnection;
-				DataAdapter.SelectCommand.CommandTimeout = GetTimeOut;
-			}
-			DataAdapter.SelectCommand.Transaction = oledbTransaction;
-			return DataAdapter.SelectCommand;
+			return GetSelectCommand();
 		}
 		protected OleDbCommand GetInsertCommand()
 		{		

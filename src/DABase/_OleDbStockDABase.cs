@@ -363,16 +363,7 @@ namespace pos.ClientDataAccess.DABase
 
 		protected OleDbCommand GetTSelectCommand()
 		{
-			
-			if (DataAdapter.SelectCommand == null)
-			{
-				DataAdapter.SelectCommand = new OleDbCommand();
-				DataAdapter.SelectCommand.Connection = this.DataConnection;
-				DataAdapter.SelectCommand.CommandTimeout = this.GetTimeOut;
-			}
-			DataAdapter.SelectCommand.Transaction = oledbTransaction;
-
-			return DataAdapter.SelectCommand;
+			return GetSelectCommand();
 		}
 
 		protected OleDbCommand GetInsertCommand()
