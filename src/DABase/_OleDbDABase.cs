@@ -364,8 +364,16 @@ namespace pos.ClientDataAccess.DABase
         /// </summary>
         protected int ExecuteRowCommand(string cmdText, DataRow row, params string[] columns)
         {
+            return ExecuteRowCommand(_conString, cmdText, row, columns);
+        }
+
+        /// <summary>
+        /// The same on the database that conString names; the retail base calls it too.
+        /// </summary>
+        internal static int ExecuteRowCommand(string conString, string cmdText, DataRow row, string[] columns)
+        {
             int result;
-            using (OleDbConnection con = new OleDbConnection(_conString))
+            using (OleDbConnection con = new OleDbConnection(conString))
             {
                 OleDbCommand cmd = new OleDbCommand(cmdText, con);
                 foreach (string column in columns)

@@ -355,24 +355,7 @@ namespace pos.ClientDataAccess.DABase
 		/// </summary>
 		protected int ExecuteRowCommand(string cmdText, DataRow row, params string[] columns)
 		{
-			int result;
-			using (OleDbConnection con = new OleDbConnection(this._conString))
-			{
-				OleDbCommand cmd = new OleDbCommand(cmdText, con);
-				foreach (string column in columns)
-					cmd.Parameters.AddWithValue("@" + column, row[column]);
-				try
-				{
-					con.Open();
-					result = OleDbRetailHelp.ExecuteNonQuery(cmd, false);
-				}
-				catch (Exception ev)
-				{
-					pos.ClientConfig.ClientLogManager.WriteError(ev);
-					result = -1;
-				}
-			}
-			return result;
+			return _OleDbDABase.ExecuteRowCommand(this._conString, cmdText, row, columns);
 		}
 
 		#endregion
